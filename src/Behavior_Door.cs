@@ -1,0 +1,119 @@
+using UnityEngine;
+
+/// <summary>
+/// Slides this object between its scene position and moveTarget over moveTime seconds, plays the
+/// move sound and then an open or close sound when the slide ends.
+/// </summary>
+public class Behavior_Door : MonoBehaviour  {
+
+	public Transform moveTarget;		// where we're MOVING TO
+	private Vector3 openPosition;		// OUR OPEN POSITION
+	private Vector3 closedPosition;	//OUR CLOSED POSITION
+    public float moveDelay;
+    private float startMovementTime;
+
+	private bool isMoving;	// are we moving ATM?
+	private bool isOpening;	// are we opening?
+
+    public AudioSource DoorSound;
+    public AudioSource DoorOpenSound;
+    public AudioSource DoorCloseSound;
+
+    public float moveTime = 3f;
+
+    void Start()
+    {
+        closedPosition = transform.position;	// save start position
+        openPosition = moveTarget.position;		// get target position
+    }
+
+    void Update () 
+    {
+		// BOUNCE!
+		if(!isMoving)
+        {
+			return;
+		}
+
+        // Once moveTime has passed the slide is over; the last Lerp step may stop short of the end
+        // point by up to one frame.
+        if (Time.time - startMovementTime > moveTime)
+        {
+            isMoving = false;
+
+            if (DoorSound != null)
+            {
+                DoorSound.Stop();
+            }
+           
+            if (!isOpening)
+            {
+                if (DoorCloseSound != null)
+                {
+                    DoorCloseSound.Play();
+                }
+            }
+            else
+            {
+                if (DoorOpenSound != null)
+                {
+                    DoorOpenSound.Play();
+                }       
+            }
+        }
+        else if (isOpening)
+        {
+            // The Lerp fraction runs from 0 to 1 over moveTime, e.g. 1.5 s into a 3 s move puts
+            // the door halfway.
+            transform.position = Vector3.Lerp(closedPosition, openPosition, (Time.time - startMovementTime) / moveTime);     
+        }
+        else if (!isOpening)
+        {
+            transform.position = Vector3.Lerp(openPosition, closedPosition, (Time.time - startMovementTime) / moveTime);        
+        }
+	}
+
+	public void ActivateDoor()
+    {
+        isOpening = true;
+        if (isMoving)
+        {
+            // Reversing mid-move mirrors the elapsed time, e.g. 1 s into a 3 s move restarts as if
+            // 2 s had passed, so the door turns back from where it is without jumping.
+            startMovementTime = Time.time - (moveTime - (Time.time - startMovementTime));
+        }
+        else
+        {
+            // Setting the start time moveDelay ahead keeps the Lerp fraction at zero when Delay
+            // starts the move.
+            startMovementTime = Time.time + moveDelay;
+            Invoke("Delay", moveDelay);
+        }
+	}
+
+	public void DeactivateDoor()
+    {
+        isOpening = false;
+        if (isMoving)
+        {
+            startMovementTime = Time.time - (moveTime - (Time.time - startMovementTime));
+            
+        }
+        else
+        {
+            startMovementTime = Time.time + moveDelay;
+            Invoke("Delay", moveDelay);
+        }
+	}
+
+    void Delay()
+    {
+        isMoving = true;
+        if (DoorSound != null)
+        {
+            DoorSound.Play();
+        }
+        
+    }
+
+}
