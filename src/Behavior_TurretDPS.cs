@@ -34,7 +34,7 @@ public class Behavior_TurretDPS : MonoBehaviour {
 			nextDamageTime = Time.time + damageTickRate;
 
 			//Turn on red vignette effect
-			playerDamagedEffect.StartDamageEffect (Lorvirex.PlayerDamagedEffect.Direction.FRONT);
+			playerDamagedEffect.StartDamageEffect (3);
 
 			//Apply damage
 			mainGameController.ApplyTurretDamage (other.gameObject, turretType);

@@ -6,7 +6,7 @@ namespace Lorvirex
     public class IronSightScript : MonoBehaviour
     {
         private Animation anim;
-        private ShootMachineGun shootMachineGun;
+        private Weapon shootMachineGun;
         public bool ironSightAnimationIsFinished = true;
         private bool ironSightInitiated;
         public bool ironSight;
@@ -14,7 +14,7 @@ namespace Lorvirex
         // Use this for initialization
         void Start()
         {
-            shootMachineGun = GetComponent<ShootMachineGun>();
+            shootMachineGun = GetComponent<Weapon>();
             anim = GetComponent<Animation>();
             // Plays the clip backward from its end so the gun starts at the clip's first frame,
             // out of iron sight.

@@ -70,7 +70,7 @@ namespace ScoringSystem
             omniLiveLeaderboard.UpdateViewsOnLevelComplete();
 
             // Level Select
-            if (omniLiveClient.myLeaderboardLevelName == WWW_OmniLiveBoxTrigger.LEVEL_NAME.None)
+            if (omniLiveClient.myLeaderboardLevelName == WWW_OmniLiveClient.LeaderboardLevelName.TO_SF_Overall)
             {
                 omniLiveLeaderboard.ViewDisplayOverallScores();
             }

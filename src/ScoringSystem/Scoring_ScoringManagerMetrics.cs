@@ -116,7 +116,7 @@ namespace ScoringSystem
         {
             if (data != null)
             {
-                data.ClearItems(); // Clear the JObject holding the JSON file.
+                data.RemoveAll(); // Clear the JObject holding the JSON file.
             }
 
             data = JObject.Parse(file.text);

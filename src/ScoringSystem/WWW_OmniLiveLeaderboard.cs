@@ -196,7 +196,7 @@ namespace ScoringSystem
         {
             // Paging is skipped while bButtonsActive is false, but the OVERALL branch below
             // ignores that flag and always pages.
-            if (bButtonsActive && omniLiveClient.myLeaderboardLevelName != WWW_OmniLiveClient.ELevelNameType.OVERALL)
+            if (bButtonsActive && omniLiveClient.myLeaderboardLevelName != WWW_OmniLiveClient.LeaderboardLevelName.TO_SF_Overall)
             {
                 // Resetting the timer here feeds the input delay checked in Update.
                 deltaTime = 0;
@@ -294,7 +294,7 @@ namespace ScoringSystem
                     }
                 }
             }
-            else if (omniLiveClient.myLeaderboardLevelName == WWW_OmniLiveClient.ELevelNameType.OVERALL)
+            else if (omniLiveClient.myLeaderboardLevelName == WWW_OmniLiveClient.LeaderboardLevelName.TO_SF_Overall)
             {
                 deltaTime = 0;
 
@@ -335,7 +335,7 @@ namespace ScoringSystem
 
         public void ViewDisplayPageUp()
         {
-            if (bButtonsActive && omniLiveClient.myLeaderboardLevelName != WWW_OmniLiveClient.ELevelNameType.OVERALL)
+            if (bButtonsActive && omniLiveClient.myLeaderboardLevelName != WWW_OmniLiveClient.LeaderboardLevelName.TO_SF_Overall)
             {
                 deltaTime = 0;
 
@@ -426,7 +426,7 @@ namespace ScoringSystem
                     }
                 }
             }
-            else if (omniLiveClient.myLeaderboardLevelName == WWW_OmniLiveClient.ELevelNameType.OVERALL)
+            else if (omniLiveClient.myLeaderboardLevelName == WWW_OmniLiveClient.LeaderboardLevelName.TO_SF_Overall)
             {
                 deltaTime = 0;
 
@@ -468,7 +468,7 @@ namespace ScoringSystem
 
         public void ViewDisplayTopScores()
         {
-            if (bButtonsActive && omniLiveClient.myLeaderboardLevelName != WWW_OmniLiveClient.ELevelNameType.OVERALL)
+            if (bButtonsActive && omniLiveClient.myLeaderboardLevelName != WWW_OmniLiveClient.LeaderboardLevelName.TO_SF_Overall)
             {
                 deltaTime = 0;
 
@@ -545,7 +545,7 @@ namespace ScoringSystem
                     }
                 }
             }
-            else if (omniLiveClient.myLeaderboardLevelName == WWW_OmniLiveClient.ELevelNameType.OVERALL)
+            else if (omniLiveClient.myLeaderboardLevelName == WWW_OmniLiveClient.LeaderboardLevelName.TO_SF_Overall)
             {
                 deltaTime = 0;
 
@@ -680,7 +680,7 @@ namespace ScoringSystem
 
         public void ViewDisplayCurrentUserRank()
         {
-            if (bButtonsActive && omniLiveClient.myLeaderboardLevelName != WWW_OmniLiveClient.ELevelNameType.OVERALL)
+            if (bButtonsActive && omniLiveClient.myLeaderboardLevelName != WWW_OmniLiveClient.LeaderboardLevelName.TO_SF_Overall)
             {
                 deltaTime = 0;
 
@@ -781,7 +781,7 @@ namespace ScoringSystem
 
                 }
             }
-            else if (omniLiveClient.myLeaderboardLevelName == WWW_OmniLiveClient.ELevelNameType.OVERALL)
+            else if (omniLiveClient.myLeaderboardLevelName == WWW_OmniLiveClient.LeaderboardLevelName.TO_SF_Overall)
             {
                 deltaTime = 0;
 
