@@ -35,9 +35,7 @@ public class Scoring_DebugCanvas : MonoBehaviour
 		LevelStats levelStats = playerDataManager.GetLevelStats();
 
         accuracyBonusPointValue.text = roundStats.accuracyBonusPointValue.ToString();
-        // This field is labelled as the accuracy bonus but is filled from the round hit-streak
-        // bonus.
-        roundAccuracyBonus.text = roundStats.roundHitStreakBonus.ToString();
+        roundAccuracyBonus.text = roundStats.accuracyPercentageBonus.ToString();
         roundScore.text = roundStats.score.ToString();
         levelHitStreakBonus.text = levelStats.levelHitStreakBonus.ToString();
         accuracyStreak.text = roundStats.streak.ToString();

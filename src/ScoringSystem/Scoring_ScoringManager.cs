@@ -224,8 +224,7 @@ namespace ScoringSystem
         }
 
         /// <summary>
-        /// The points come from bonusObjectiveComplete before it is set to 1. On the first call,
-        /// with it at 0, this adds nothing. Later calls add entry 1's points each time.
+        /// Marks the bonus objective complete, then adds entry 1's points each time it is called.
         /// </summary>
         public void AddBonus(GameObject player)
         {
@@ -233,10 +232,10 @@ namespace ScoringSystem
 
             RoundStats roundStats = playerDataManager.GetRoundStats();
 
+            roundStats.bonusObjectiveComplete = 1;
             int bonusPoints = roundStats.bonusObjectiveComplete * scoringMetrics.bossBonusScoringSystemList[1].Points;
 
             roundStats.score += bonusPoints;
-            roundStats.bonusObjectiveComplete = 1;
             roundStats.bonusObjectivePoints = bonusPoints;
 
             playerDataManager.UpdateDisplayStatComponents();
@@ -302,8 +301,6 @@ namespace ScoringSystem
             {
                 roundStats.score = 0;
             }
-
-            roundStats.hitsFromTurret++;
 
             playerDataManager.UpdateDisplayStatComponents();
         }
