@@ -155,7 +155,7 @@ public class LevelScene
     public void Enter(Component trigger)
     {
         player.transform.position = trigger.transform.position;
-        trigger.SendMessage("OnTriggerEnter", player.GetComponent<BoxCollider>(), SendMessageOptions.DontRequireReceiver);
+        EngineHost.SendTrigger(trigger.gameObject, "OnTriggerEnter", player.GetComponent<BoxCollider>());
     }
 
     /// <summary>Points the barrel at a world point and holds Fire1 for one frame, then lets the fire rate pass.</summary>

@@ -7,8 +7,26 @@ using Xunit;
 /// <summary>Each test starts from a reset engine stand-in.</summary>
 public abstract class EngineTest : IDisposable
 {
-    protected EngineTest() { EngineHost.Reset(); }
-    public virtual void Dispose() { EngineHost.Reset(); }
+    protected EngineTest() { Reset(); }
+    public virtual void Dispose() { Reset(); }
+
+    static void Reset()
+    {
+        EngineHost.Reset();
+        ScoringSystem.WWW_OverallLeaderboard.OverallLeaderboardListAll.Clear();
+        ScoringSystem.WWW_OverallLeaderboard.NumberOfLevelsLoaded = 0;
+    }
+
+    /// <summary>Steps frames while real HTTP requests complete in the background.</summary>
+    protected static void RunUntil(Func<bool> done, int maxFrames = 1500)
+    {
+        for (int i = 0; i < maxFrames && !done(); i++)
+        {
+            EngineHost.Step(0.02f);
+            System.Threading.Thread.Sleep(2);
+        }
+        Assert.True(done(), "timed out waiting");
+    }
 
     protected static T Make<T>(string name, GameObject parent = null) where T : Component
     {

@@ -41,6 +41,8 @@ namespace ScoringSystem
         private const string Entropy = "ENTROPY_PLACEHOLDER";
 
         public LeaderboardLevelName myLeaderboardLevelName;
+        // Base address of the OmniLive leaderboard server that every leaderboard URL is built on
+        public string omniLiveServerAddress = "https://leaderboards.example";
         private string username;
         private string usernameWebResponse;
         private string encryptedPasswordWebResponse;
@@ -345,7 +347,7 @@ namespace ScoringSystem
 
             Debug.Log(json);
 
-            string url = "https://leaderboards.example/api/level";
+            string url = omniLiveServerAddress + "/api/level";
 
             byte[] body = Encoding.UTF8.GetBytes(json);
 
@@ -375,7 +377,7 @@ namespace ScoringSystem
 
         IEnumerator GetLeaderboardIndices(bool bIsPosting)
         {
-            string url = "https://leaderboards.example/api/leaderboard";
+            string url = omniLiveServerAddress + "/api/leaderboard";
 
             Dictionary<string, string> headers = new Dictionary<string, string>();
             headers["Authorization"] = "Basic " + usernameAndPassword;
@@ -446,7 +448,7 @@ namespace ScoringSystem
                 yield break;
             }
 
-            string url = "https://leaderboards.example/leaderboard/" + leaderboardId + "/version/" + currentVersion + "/rank";
+            string url = omniLiveServerAddress + "/leaderboard/" + leaderboardId + "/version/" + currentVersion + "/rank";
 
             Dictionary<string, string> headers = new Dictionary<string, string>();
             headers["Authorization"] = "Basic " + usernameAndPassword;
@@ -556,7 +558,7 @@ namespace ScoringSystem
                 yield break;
             }
 
-            string url = "https://leaderboards.example/leaderboard/" + leaderboardId + "/version/" + currentVersion + "/rank/month";
+            string url = omniLiveServerAddress + "/leaderboard/" + leaderboardId + "/version/" + currentVersion + "/rank/month";
 
             Dictionary<string, string> headers = new Dictionary<string, string>();
             headers["Authorization"] = "Basic " + usernameAndPassword;
@@ -651,7 +653,7 @@ namespace ScoringSystem
                 yield break;
             }
 
-            string url = "https://leaderboards.example/leaderboard/" + leaderboardId + "/version/" + currentVersion + "/rank/week";
+            string url = omniLiveServerAddress + "/leaderboard/" + leaderboardId + "/version/" + currentVersion + "/rank/week";
 
             Dictionary<string, string> headers = new Dictionary<string, string>();
             headers["Authorization"] = "Basic " + usernameAndPassword;

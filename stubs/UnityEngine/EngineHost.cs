@@ -66,6 +66,16 @@ namespace UnityEngine
         public static void Release(string keyOrButton) { Input.held.Remove(keyOrButton.ToLowerInvariant()); }
         public static void SetAxis(string axis, float value) { Input.axes[axis] = value; }
 
+        /// <summary>
+        /// A trigger contact as Unity's physics sends it: the message (OnTriggerEnter, OnTriggerStay,
+        /// OnTriggerExit) goes to the trigger's object with the other collider; what a script throws
+        /// is logged and kept in errors.
+        /// </summary>
+        public static void SendTrigger(GameObject trigger, string message, Collider other)
+        {
+            Guard(() => trigger.SendMessage(message, other, SendMessageOptions.DontRequireReceiver));
+        }
+
         /// <summary>Runs frames of dt seconds until the given simulated time has passed.</summary>
         public static void Run(float seconds, float dt = 0.02f)
         {
