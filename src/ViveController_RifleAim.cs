@@ -14,9 +14,8 @@ public class ViveController_RifleAim : MonoBehaviour
         init = transform.rotation;
         transform.LookAt(target.position);
         end = transform.rotation;
-        // A factor of 20 exceeds 1, and Lerp clamps it, so the rifle snaps straight to the target
-        // each frame.
-        transform.rotation = Quaternion.Lerp(init, end, speed);
+        // Turns toward the target by speed times the frame time, as the turret's aim does.
+        transform.rotation = Quaternion.Lerp(init, end, speed * Time.deltaTime);
 
     }
 }
