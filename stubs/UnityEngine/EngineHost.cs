@@ -56,6 +56,13 @@ namespace UnityEngine
             foreach (GameObject go in AllObjects()) go.Activate();
         }
 
+        /// <summary>Makes an object a prefab asset: out of the scene (no frames, not found), cloned into it by Instantiate.</summary>
+        public static GameObject MakePrefab(GameObject go)
+        {
+            foreach (Transform t in go.transform.SelfAndDescendants()) objects.Remove(t.gameObject);
+            return go;
+        }
+
         public static void SetBuildScenes(params string[] names) { SceneManager.buildScenes = names.ToList(); }
         public static void SetActiveScene(int buildIndex) { SceneManager.activeIndex = buildIndex; }
         public static void SetPersistentDataPath(string path) { Directory.CreateDirectory(path); Application.dataPath = path; }
