@@ -31,4 +31,87 @@ public class MoverTests : EngineTest
         Assert.InRange(door.transform.position.magnitude, 0f, step + 1e-4f);
         Assert.Equal(1, door.DoorCloseSound.playCount);
     }
+
+    [Fact]
+    public void OscillatorMovesItsLegsPerActivationOrWithoutEnd()
+    {
+        Behavior_OscillateMovement mover = Make<Behavior_OscillateMovement>("Mover");
+        mover.moveTarget = new GameObject("Target").transform;
+        mover.moveTarget.position = new Vector3(4, 0, 0);
+        mover.oscilateInfinitely = false;
+        mover.movesPerActivation = 2;
+        EngineHost.Run(1.9f);
+        Assert.InRange(mover.transform.position.x, 3.5f, 4f);
+        EngineHost.Run(2.5f);
+        Vector3 rest = mover.transform.position;
+        Assert.InRange(rest.x, 0f, 0.1f);
+        EngineHost.Run(1f);
+        Assert.Equal(rest, mover.transform.position);
+
+        mover.oscilateInfinitely = true;
+        mover.Activate();
+        int farEnds = 0;
+        bool atFarEnd = false;
+        for (int i = 0; i < 450; i++)
+        {
+            EngineHost.Step(0.02f);
+            if (mover.transform.position.x > 3.85f != atFarEnd)
+            {
+                atFarEnd = !atFarEnd;
+                if (atFarEnd) farEnds++;
+            }
+        }
+        Assert.Equal(2, farEnds);
+    }
+
+    [Fact]
+    public void ElevatorCarriesThePlayerUpAndBackOnTheNextEntry()
+    {
+        var player = new GameObject("Player");
+        player.tag = "Player";
+        BoxCollider body = player.AddComponent<BoxCollider>();
+        var world = new GameObject("World");
+        player.transform.SetParent(world.transform);
+        Mover_Elevator elevator = Make<Mover_Elevator>("Elevator");
+        elevator.Go_To = new GameObject("Top");
+        elevator.Go_To.transform.position = new Vector3(0, 10, 0);
+        elevator.Speed = 5f;
+        EngineHost.Step(0.02f);
+
+        EngineHost.SendTrigger(elevator.gameObject, "OnTriggerEnter", body);
+        EngineHost.Run(2.2f);
+        Assert.InRange(player.transform.position.y, 9.8f, 10.01f);
+        EngineHost.SendTrigger(elevator.gameObject, "OnTriggerExit", body);
+        Assert.Same(world.transform, player.transform.parent);
+        EngineHost.SendTrigger(elevator.gameObject, "OnTriggerEnter", body);
+        EngineHost.Run(2.2f);
+        Assert.InRange(elevator.transform.position.y, 0f, 0.2f);
+    }
+
+    [Fact]
+    public void PlatformMovesThePlayerWithItAndDropsItsExitRailingAtTheEnd()
+    {
+        var player = new GameObject("Player");
+        player.tag = "Player";
+        BoxCollider body = player.AddComponent<BoxCollider>();
+        Moving_Platform platform = Make<Moving_Platform>("Platform");
+        platform.gameObject.AddComponent<AudioSource>();
+        platform.Go_To = new GameObject("End");
+        platform.Go_To.transform.position = new Vector3(0, 0, 10);
+        platform.Speed = 5f;
+        platform.IsBiDirectional = false;
+        platform.EntryRailing = new GameObject("EntryRailing");
+        platform.EntryRailing.SetActive(false);
+        platform.ExitRailing = new GameObject("ExitRailing");
+        EngineHost.Step(0.02f);
+
+        EngineHost.SendTrigger(platform.gameObject, "OnTriggerEnter", body);
+        Assert.True(platform.EntryRailing.activeSelf);
+        EngineHost.Run(1f);
+        Assert.InRange(player.transform.position.z, 4.9f, 5.1f);
+        EngineHost.Run(1.5f);
+        Assert.InRange(player.transform.position.z, 9.8f, 10.01f);
+        Assert.False(platform.ExitRailing.activeSelf);
+        Assert.False(platform.GetComponent<AudioSource>().isPlaying);
+    }
 }
