@@ -87,25 +87,25 @@ public class DisplayTests : LevelTest
         Scoring_DebugCanvas debug = null;
         PlayDisplayedRound(s =>
         {
-            Scoring_DisplayStatAsSlider currentDisplay = Ui<Scoring_DisplayStatAsSlider>("CurrentScore");
+            Scoring_DisplayStatAsSlider currentDisplay = Make<Scoring_DisplayStatAsSlider>("CurrentScore");
             current = currentDisplay.slider = currentDisplay.gameObject.AddComponent<Slider>();
-            Scoring_DisplayStatAsSlider bestDisplay = Ui<Scoring_DisplayStatAsSlider>("BestScore");
+            Scoring_DisplayStatAsSlider bestDisplay = Make<Scoring_DisplayStatAsSlider>("BestScore");
             best = bestDisplay.slider = bestDisplay.gameObject.AddComponent<Slider>();
             bestDisplay.SliderType = Scoring_DisplayStatAsSlider.ESliderType.EST_BestScore;
 
-            Scoring_StarScore starScore = Ui<Scoring_StarScore>("Stars");
+            Scoring_StarScore starScore = Make<Scoring_StarScore>("Stars");
             stars = new Image[5];
             for (int i = 0; i < 5; i++)
             {
-                stars[i] = Ui<Image>("Star " + i, starScore.gameObject);
+                stars[i] = Make<Image>("Star " + i, starScore.gameObject);
             }
 
-            debug = Ui<Scoring_DebugCanvas>("Debug", s.player);
-            debug.accuracyBonusPointValue = Ui<Text>("Value", debug.gameObject);
-            debug.roundAccuracyBonus = Ui<Text>("Accuracy", debug.gameObject);
-            debug.roundScore = Ui<Text>("Score", debug.gameObject);
-            debug.levelHitStreakBonus = Ui<Text>("Streak bonus", debug.gameObject);
-            debug.accuracyStreak = Ui<Text>("Streak", debug.gameObject);
+            debug = Make<Scoring_DebugCanvas>("Debug", s.player);
+            debug.accuracyBonusPointValue = Make<Text>("Value", debug.gameObject);
+            debug.roundAccuracyBonus = Make<Text>("Accuracy", debug.gameObject);
+            debug.roundScore = Make<Text>("Score", debug.gameObject);
+            debug.levelHitStreakBonus = Make<Text>("Streak bonus", debug.gameObject);
+            debug.accuracyStreak = Make<Text>("Streak", debug.gameObject);
         });
         EngineHost.Step(0.02f);
 

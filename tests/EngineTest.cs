@@ -35,6 +35,22 @@ public abstract class EngineTest : IDisposable
         return go.AddComponent<T>();
     }
 
+    /// <summary>A prefab asset with the given components: out of the scene, cloned into it by Instantiate.</summary>
+    protected static GameObject Prefab(string name, params Type[] components)
+    {
+        var go = new GameObject(name);
+        foreach (Type type in components)
+        {
+            go.AddComponent(type);
+        }
+        return EngineHost.MakePrefab(go);
+    }
+
+    protected static int Clones(string name)
+    {
+        return System.Linq.Enumerable.Count(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name == name + "(Clone)");
+    }
+
     protected static AudioSource Sound(string name, float length = 1f)
     {
         AudioSource source = Make<AudioSource>(name);

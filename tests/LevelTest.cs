@@ -22,16 +22,9 @@ public abstract class LevelTest : EngineTest
         return scene;
     }
 
-    protected static T Ui<T>(string name, GameObject parent = null) where T : Component
-    {
-        var go = new GameObject(name);
-        if (parent != null) go.transform.SetParent(parent.transform, false);
-        return go.AddComponent<T>();
-    }
-
     protected static Scoring_DisplayStatAsText StatText(Scoring_DisplayStatAsText.EStatType type)
     {
-        var display = Ui<Scoring_DisplayStatAsText>(type.ToString());
+        var display = Make<Scoring_DisplayStatAsText>(type.ToString());
         display.text = display.gameObject.AddComponent<UnityEngine.UI.Text>();
         display.StatType = type;
         return display;

@@ -17,10 +17,6 @@ public class MechanicsTests : EngineTest
 
     static void Hide(GameObject target) { target.GetComponent<MeshRenderer>().enabled = false; }
 
-    static GameObject Prefab(string name) { return EngineHost.MakePrefab(new GameObject(name)); }
-
-    static int Clones(string name) { return Object.FindObjectsOfType<Transform>().Count(t => t.name == name + "(Clone)"); }
-
     void Enter(Component trigger) { EngineHost.SendTrigger(trigger.gameObject, "OnTriggerEnter", rig.body); }
 
     /// <summary>A turret without targets to guard, enough for scripts that wake or watch it.</summary>

@@ -10,16 +10,6 @@ public class TurretTests : LevelTest
     Animator baseAnimator;
     PlayerDamagedEffect damage;
 
-    static GameObject Prefab(string name, params System.Type[] components)
-    {
-        var go = new GameObject(name);
-        foreach (System.Type type in components)
-        {
-            go.AddComponent(type);
-        }
-        return EngineHost.MakePrefab(go);
-    }
-
     static GameObject BulletPrefab()
     {
         GameObject bullet = Prefab("Bullet", typeof(Enemy_Turret_hitByBullet), typeof(DestroyBullet));
@@ -96,8 +86,6 @@ public class TurretTests : LevelTest
         });
         scene.player.transform.position = Vector3.zero;
     }
-
-    static int Count(string name) { return Object.FindObjectsOfType<Transform>().Count(t => t.name == name + "(Clone)"); }
 
     [Fact]
     public void TurretBulletHittingThePlayerCostsPointsAndShowsTheVisorAndPenalty()
@@ -250,11 +238,11 @@ public class TurretTests : LevelTest
             scene.ShootAt(target.transform.position);
         }
         Assert.False(turret.GetAlive());
-        Assert.Equal(1, Count("Explosion"));
+        Assert.Equal(1, Clones("Explosion"));
         turret.ActivateTurret();
         EngineHost.Run(2f);
         Assert.False(baseAnimator.GetBool("isActive"));
-        Assert.Equal(1, Count("Explosion"));
+        Assert.Equal(1, Clones("Explosion"));
     }
 
     [Fact]
