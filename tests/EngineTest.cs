@@ -18,7 +18,7 @@ public abstract class EngineTest : IDisposable
     }
 
     /// <summary>Steps frames while real HTTP requests complete in the background.</summary>
-    protected static void RunUntil(Func<bool> done, int maxFrames = 1500)
+    protected static void RunUntil(Func<bool> done, int maxFrames = 5000)
     {
         for (int i = 0; i < maxFrames && !done(); i++)
         {

@@ -124,6 +124,11 @@ public class LeaderboardTests : LevelTest
             Assert.Equal(new[] { "003", "Ada", "100" }, board.Row(2));
             Assert.Equal("100", board.board.omniLiveLevelStatsView[1].ScoreText.text);
             Assert.True(board.board.leaderboardButtonAllTime.GetComponent<BoxCollider>().enabled);
+            board.board.UpdateActiveLeaderboardView(WWW_OmniLiveLeaderboard.EActiveLeaderboardView.Weekly);
+            board.board.ViewDisplayTopScores();
+            Assert.Equal(new[] { "001", "Bob", "150" }, board.Row(0));
+            Assert.Equal(new[] { "002", "Ada", "100" }, board.Row(1));
+            Assert.Equal(new[] { "003", "", "" }, board.Row(2));
 
             scene = LevelScene.Load();
             board = LeaderboardBoard.Add(BoardLevel.TO_SF_Foundation, server.address);
