@@ -254,7 +254,8 @@ namespace UnityEngine
         static System.Random rng = new System.Random();
         /// <summary>The host can seed it for repeatable runs.</summary>
         public static void InitState(int seed) { rng = new System.Random(seed); }
-        public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
+        /// <summary>Both ends included, as Unity's float Range.</summary>
+        public static float Range(float min, float max) { return min + rng.Next(0, int.MaxValue) / (float)(int.MaxValue - 1) * (max - min); }
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
         public static float value { get { return (float)rng.NextDouble(); } }
     }
