@@ -61,16 +61,6 @@ namespace UnityEngine
         }
     }
 
-    public class MeshCollider : Collider { }
-    public class CapsuleCollider : Collider { }
-
-    public class Rigidbody : Component
-    {
-        public bool isKinematic;
-        public bool useGravity = true;
-        public Vector3 velocity;
-    }
-
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
@@ -93,7 +83,7 @@ namespace UnityEngine
                 if (d.HasValue && d.Value <= maxDistance && d.Value < best)
                 {
                     best = d.Value;
-                    hit = new RaycastHit { point = ray.GetPoint(d.Value), distance = d.Value, collider = c, normal = -ray.direction };
+                    hit = new RaycastHit { point = ray.GetPoint(d.Value), distance = d.Value, collider = c };
                 }
             }
             return !float.IsPositiveInfinity(best);
@@ -133,7 +123,6 @@ namespace UnityEngine
         public Vector2 GetTextureOffset(string prop) { return textureOffsets.TryGetValue(prop, out Vector2 v) ? v : new Vector2(); }
         public void SetTextureOffset(string prop, Vector2 offset) { textureOffsets[prop] = offset; }
         public void EnableKeyword(string keyword) { keywords.Add(keyword); }
-        public void DisableKeyword(string keyword) { keywords.Remove(keyword); }
         public bool SetPass(int pass) { passesSet++; return true; }
     }
 
@@ -168,20 +157,8 @@ namespace UnityEngine
     }
 
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { }
-    public class LineRenderer : Renderer { }
 
-    public class Mesh : Object
-    {
-        public Vector3[] vertices = new Vector3[0];
-        public Color[] colors = new Color[0];
-    }
-
-    public class MeshFilter : Component
-    {
-        public Mesh sharedMesh;
-        public Mesh mesh { get { if (sharedMesh == null) sharedMesh = new Mesh(); return sharedMesh; } set { sharedMesh = value; } }
-    }
+    public class MeshFilter : Component { }
 
     public static class DynamicGI
     {
@@ -204,14 +181,9 @@ namespace UnityEngine
         public static void Vertex(Vector3 v) { }
     }
 
-    public enum LightType { Spot, Directional, Point, Area }
-
     public class Light : Behaviour
     {
         public float intensity = 1f;
-        public float range = 10f;
-        public Color color = Color.white;
-        public LightType type = LightType.Point;
     }
 
     public class Camera : Behaviour
@@ -219,8 +191,6 @@ namespace UnityEngine
         public bool orthographic;
         public float fieldOfView = 60f;
         public float aspect = 16f / 9f;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
 
         public static Camera main
         {
@@ -299,14 +269,12 @@ namespace UnityEngine
         public float pitch = 1f;
         public float volume = 1f;
         public bool loop;
-        public bool playOnAwake = true;
         [NonSerialized] public int playCount;
         [NonSerialized] public int stopCount;
         [NonSerialized] float startedAt = -1f;
         [NonSerialized] bool playing;
 
         public void Play() { playing = true; startedAt = Time.time; playCount++; }
-        public void PlayOneShot(AudioClip c) { playCount++; }
         public void Stop() { if (playing) stopCount++; playing = false; }
         public bool isPlaying
         {

@@ -159,8 +159,6 @@ namespace UnityEngine
         {
             invokes.Add(new InvokeEntry { target = m, method = method, at = Time.time + delay, repeat = repeat });
         }
-        internal static void CancelInvokes(MonoBehaviour m, string method) { invokes.RemoveAll(i => i.target == (object)m && (method == null || i.method == method)); }
-        internal static bool IsInvoking(MonoBehaviour m, string method) { return invokes.Any(i => i.target == (object)m && i.method == method); }
 
         static void RunInvokes()
         {
@@ -311,7 +309,6 @@ namespace UnityEngine
                         if (!engineType && !Serialization.IsSerialized(f)) continue;
                         f.SetValue(dc, Remap(f.GetValue(sc), map, 0));
                     }
-                    Serialization.ApplyDefaults(dc);
                 }
                 Transform rt = root.transform;
                 rt.position = position ?? original.transform.position;

@@ -36,7 +36,6 @@ namespace UnityEngine
         /// <summary>Deferred to the end of the frame in which the delay has passed.</summary>
         public static void Destroy(Object obj, float t) { if (!IsNull(obj)) EngineHost.ScheduleDestroy(obj, Time.time + t); }
         public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) EngineHost.DestroyNow(obj); }
-        public static void DontDestroyOnLoad(Object obj) { }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, null); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Clone(original, position, rotation); }
@@ -87,8 +86,6 @@ namespace UnityEngine
                 return p == null || p.gameObject.activeInHierarchy;
             }
         }
-
-        public bool CompareTag(string t) { return tag == t; }
 
         public void SetActive(bool value)
         {
@@ -150,7 +147,6 @@ namespace UnityEngine
         public Component GetComponent(Type t) { return components.FirstOrDefault(c => !c.destroyed && t.IsInstanceOfType(c)); }
         public T GetComponentInChildren<T>() { return transform.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return transform.GetComponentsInChildren<T>(includeInactive); }
-        public T[] GetComponents<T>() { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
         public T GetComponentInParent<T>() { return transform.GetComponentInParent<T>(); }
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
@@ -179,14 +175,6 @@ namespace UnityEngine
             return EngineHost.AllObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
         }
         public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return EngineHost.AllObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
-        }
-        public static GameObject Find(string name)
-        {
-            return EngineHost.AllObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
-        }
     }
 
     public class Component : Object
@@ -210,7 +198,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
         public Component GetComponent(Type t) { return owner.GetComponent(t); }
-        public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>(false).FirstOrDefault(); }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
@@ -241,7 +228,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value, SendMessageOptions options) { owner.SendMessage(methodName, value, options); }
         public void BroadcastMessage(string methodName) { owner.BroadcastMessage(methodName); }
         public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { owner.BroadcastMessage(methodName, value, options); }
-        public bool CompareTag(string t) { return owner.tag == t; }
     }
 
     public class Behaviour : Component
@@ -320,11 +306,6 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) { EngineHost.AddInvoke(this, methodName, time, -1f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineHost.AddInvoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { EngineHost.CancelInvokes(this, null); }
-        public void CancelInvoke(string methodName) { EngineHost.CancelInvokes(this, methodName); }
-        public bool IsInvoking(string methodName) { return EngineHost.IsInvoking(this, methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class Transform : Component, IEnumerable
@@ -337,7 +318,6 @@ namespace UnityEngine
 
         public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
         public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
-        public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
 
         public Vector3 lossyScale
         {
@@ -362,7 +342,6 @@ namespace UnityEngine
         public Vector3 right { get { return rotation * Vector3.right; } }
 
         public Transform parent { get { return parentTransform; } set { SetParent(value, true); } }
-        public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
 
@@ -383,11 +362,8 @@ namespace UnityEngine
             return new Vector3(l.x / NonZero(localScale.x), l.y / NonZero(localScale.y), l.z / NonZero(localScale.z));
         }
         public Vector3 TransformVector(Vector3 v) { return rotation * Vector3.Scale(lossyScale, v); }
-        public Vector3 TransformDirection(Vector3 v) { return rotation * v; }
-        public Vector3 InverseTransformDirection(Vector3 v) { return Quaternion.Inverse(rotation) * v; }
         static float NonZero(float f) { return f == 0f ? 1f : f; }
 
-        public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
         public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {
@@ -399,9 +375,6 @@ namespace UnityEngine
         public void Rotate(float x, float y, float z) { localRot = localRot * Quaternion.Euler(x, y, z); }
         public void Translate(Vector3 translation) { position = position + rotation * translation; }
         public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-
-        public Transform Find(string childName) { return children.FirstOrDefault(c => c.name == childName); }
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentTransform) if (t == p) return true; return false; }
 
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 

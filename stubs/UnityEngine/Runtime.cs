@@ -12,7 +12,6 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        public static int frameCount { get { return EngineHost.frameCount; } }
     }
 
     public enum KeyCode { None, Return, Escape, Space, Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9, A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, F12 }
@@ -54,8 +53,7 @@ namespace UnityEngine
     public static class Screen
     {
         public static int width = 1920, height = 1080;
-        public static bool fullScreen;
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+        public static void SetResolution(int w, int h, bool full) { width = w; height = h; }
     }
 
     public static class Application
@@ -89,11 +87,7 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 
     /// <summary>Kept in a file under persistentDataPath by Save, read back from it on first use.</summary>
@@ -117,12 +111,9 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) { Values[key] = value; }
         public static float GetFloat(string key) { return GetFloat(key, 0f); }
         public static float GetFloat(string key, float defaultValue) { return Values.TryGetValue(key, out object v) && !(v is string) ? Convert.ToSingle(v) : defaultValue; }
-        public static void SetInt(string key, int value) { Values[key] = value; }
-        public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out object v) && !(v is string) ? Convert.ToInt32(v) : defaultValue; }
         public static void SetString(string key, string value) { Values[key] = value; }
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
-        public static void DeleteAll() { Values.Clear(); }
         public static void Save() { File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values)); }
     }
 
@@ -162,9 +153,6 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute
@@ -206,11 +194,6 @@ namespace UnityEngine.SceneManagement
                 return;
             }
             EngineHost.pendingScene = sceneBuildIndex;
-        }
-        public static void LoadScene(string sceneName)
-        {
-            int i = buildScenes.IndexOf(sceneName);
-            if (i < 0) Debug.LogError("Scene '" + sceneName + "' couldn't be loaded."); else LoadScene(i);
         }
     }
 }

@@ -12,17 +12,12 @@ namespace UnityEngine.UI
         public int fontSize = 14;
     }
 
-    public class Image : Graphic
-    {
-        public float fillAmount = 1f;
-    }
+    public class Image : Graphic { }
 
     public class Slider : Behaviour
     {
         public float value;
-        public float minValue;
         public float maxValue = 1f;
     }
 
-    public class Button : Behaviour { }
 }

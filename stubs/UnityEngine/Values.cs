@@ -176,7 +176,6 @@ namespace UnityEngine
             if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
             return Normalize(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
         }
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t) { return Lerp(a, b, t); }
 
         public static float Angle(Quaternion a, Quaternion b)
         {
@@ -204,8 +203,6 @@ namespace UnityEngine
         public static float Floor(float f) { return (float)Math.Floor(f); }
         public static float Round(float f) { return (float)Math.Round(f, MidpointRounding.ToEven); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-        public static float Sin(float f) { return (float)Math.Sin(f); }
-        public static float Cos(float f) { return (float)Math.Cos(f); }
         public static float Min(float a, float b) { return a < b ? a : b; }
         public static float Max(float a, float b) { return a > b ? a : b; }
     }
@@ -219,9 +216,7 @@ namespace UnityEngine
         public static Color black { get { return new Color(0, 0, 0, 1); } }
         public static Color white { get { return new Color(1, 1, 1, 1); } }
         public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1); } }
-        public static Color gray { get { return grey; } }
         public static Color green { get { return new Color(0, 1, 0, 1); } }
-        public static Color red { get { return new Color(1, 0, 0, 1); } }
         public static Color clear { get { return new Color(0, 0, 0, 0); } }
 
         public static Color Lerp(Color a, Color b, float t)
@@ -230,7 +225,6 @@ namespace UnityEngine
             return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
         }
 
-        public static Color operator *(Color c, float f) { return new Color(c.r * f, c.g * f, c.b * f, c.a * f); }
         public static bool operator ==(Color a, Color b) { return Math.Abs(a.r - b.r) < 1e-5f && Math.Abs(a.g - b.g) < 1e-5f && Math.Abs(a.b - b.b) < 1e-5f && Math.Abs(a.a - b.a) < 1e-5f; }
         public static bool operator !=(Color a, Color b) { return !(a == b); }
         public override bool Equals(object o) { return o is Color c && c == this; }
@@ -251,13 +245,10 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random rng = new System.Random();
-        /// <summary>The host can seed it for repeatable runs.</summary>
-        public static void InitState(int seed) { rng = new System.Random(seed); }
+        static readonly System.Random rng = new System.Random();
         /// <summary>Both ends included, as Unity's float Range.</summary>
         public static float Range(float min, float max) { return min + rng.Next(0, int.MaxValue) / (float)(int.MaxValue - 1) * (max - min); }
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
-        public static float value { get { return (float)rng.NextDouble(); } }
     }
 
     public struct Ray
@@ -272,7 +263,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
-        public Vector3 normal;
         public float distance;
         public Collider collider;
         public Transform transform { get { return collider != null ? collider.transform : null; } }

@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : IDisposable
+    public class WWW
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
         readonly Task task;
@@ -17,7 +17,6 @@ namespace UnityEngine
         public WWW(string url, byte[] postData) : this(url, postData, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
-            this.url = url;
             var request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
             if (postData != null) request.Content = new ByteArrayContent(postData);
             if (headers != null)
@@ -43,11 +42,8 @@ namespace UnityEngine
             catch (Exception e) { failure = e.InnerException != null ? e.InnerException.Message : e.Message; body = ""; }
         }
 
-        public string url { get; private set; }
         public bool isDone { get { return task.IsCompleted; } }
         public string text { get { return isDone ? body ?? "" : ""; } }
         public string error { get { return isDone ? failure : null; } }
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
-        public void Dispose() { }
     }
 }
