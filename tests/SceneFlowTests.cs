@@ -125,22 +125,25 @@ public class SceneFlowTests : EngineTest
         Assert.Equal(1, Scene);
     }
 
+    /// <summary>The player walks into a level select volume for the given build index.</summary>
+    void EnterLevelSelect(int levelToLoad)
+    {
+        GameManager_LevelSelect select = Make<GameManager_LevelSelect>("Select " + levelToLoad);
+        select.levelToLoad = levelToLoad;
+        EngineHost.Step(0.02f);
+        EngineHost.SendTrigger(select.gameObject, "OnTriggerEnter", rig.body);
+    }
+
     [Fact]
     public void LevelSelectTriggerLoadsItsLevelAfterTheFadeAndIgnoresAnIndexPastTheBuildList()
     {
         rig = PlayerRig.Build();
-        GameManager_LevelSelect past = Make<GameManager_LevelSelect>("Past");
-        past.levelToLoad = 12;
-        EngineHost.Step(0.02f);
-        EngineHost.SendTrigger(past.gameObject, "OnTriggerEnter", rig.body);
+        EnterLevelSelect(12);
         EngineHost.Step(0.02f);
         Assert.Equal(2, Scene);
 
-        GameManager_LevelSelect select = Make<GameManager_LevelSelect>("Select");
-        select.levelToLoad = 6;
         OVR_ScreenFadeOut fade = rig.camera.gameObject.AddComponent<OVR_ScreenFadeOut>();
-        EngineHost.Step(0.02f);
-        EngineHost.SendTrigger(select.gameObject, "OnTriggerEnter", rig.body);
+        EnterLevelSelect(6);
         EngineHost.Run(fade.fadeTime - 0.1f);
         Assert.Equal(2, Scene);
         EngineHost.Run(0.2f);
@@ -151,10 +154,7 @@ public class SceneFlowTests : EngineTest
     public void LevelSelectTriggerWithoutAFadeLoadsAtOnce()
     {
         rig = PlayerRig.Build();
-        GameManager_LevelSelect select = Make<GameManager_LevelSelect>("Select");
-        select.levelToLoad = 9;
-        EngineHost.Step(0.02f);
-        EngineHost.SendTrigger(select.gameObject, "OnTriggerEnter", rig.body);
+        EnterLevelSelect(9);
         EngineHost.Step(0.02f);
         Assert.Equal(9, Scene);
     }
