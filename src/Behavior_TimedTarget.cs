@@ -36,7 +36,7 @@ public class Behavior_TimedTarget : MonoBehaviour {
 		downPos = targets[1].localPosition;           		//Poster down position
 
 		foreach (Transform targ in targets) {				//All posters start down
-			targ.position = downPos;
+			targ.localPosition = downPos;
 		}
 
 		// The first movement starts only after startDelay. Until then begin stays false and Update

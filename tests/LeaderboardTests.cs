@@ -39,10 +39,10 @@ public class LeaderboardTests : LevelTest
     public void WithoutTheHelperRunsAreSavedLocallyAndReadBackSorted()
     {
         PlayWithLocalBoard();
-        CompleteLevel(ETargetType.ETT_Positive_Easy);
+        CompleteLevel(ETargetType.ETT_Positive_Easy, ETargetType.ETT_Positive_Medium);
         RunUntil(() => File.Exists(LocalFile));
         Assert.Equal("Player 1", (string)Saved()[0]["username"]);
-        Assert.Equal(80, (int)Saved()[0]["score"]);
+        Assert.Equal(100, (int)Saved()[0]["score"]);
 
         string dataPath = Application.persistentDataPath;
         scene = LevelScene.Load();
@@ -50,15 +50,16 @@ public class LeaderboardTests : LevelTest
         board = LeaderboardBoard.Add(BoardLevel.TO_SF_Foundation);
         RunUntil(() => board.client.leaderboardEntriesLocal.Count == 1);
         scene.Enter(scene.startPortal);
-        CompleteLevel(ETargetType.ETT_Positive_Easy, ETargetType.ETT_Positive_Medium);
+        CompleteLevel(ETargetType.ETT_Positive_Easy);
         RunUntil(() => Saved().Count == 2);
         EngineHost.Run(0.1f);
 
         Assert.Equal(new[] { 100, 80 }, Saved().Select(e => (int)e["score"]));
         Assert.Equal(new[] { "001", "Player 1", "100" }, board.Row(0));
-        Assert.Equal(new[] { "002", "Player1", "80" }, board.Row(1));
+        Assert.Equal(new[] { "002", "Player 1", "80" }, board.Row(1));
         Assert.Equal(new[] { "003", "", "" }, board.Row(2));
-        Assert.Equal("100", board.board.omniLiveLevelStatsView[0].ScoreText.text);
+        Assert.Equal("80", board.board.omniLiveLevelStatsView[0].ScoreText.text);
+        Assert.False(board.board.personalBestNotification.TopScoreNotification.activeSelf);
         Assert.Equal("100%", board.board.omniLiveLevelStatsView[0].AccuracyText.text);
         Assert.Equal("Foundation Leaderboard", board.board.LevelNameMainHeaderText.text);
         Assert.Equal(Color.green, board.board.leaderboardButtonLocal.GetComponent<UnityEngine.UI.Image>().color);
@@ -75,6 +76,18 @@ public class LeaderboardTests : LevelTest
         Assert.Equal(new[] { "001", "Player 1", "100" }, board.Row(0));
         board.board.ViewDisplayCurrentUserRank();
         Assert.Equal(new[] { "001", "Player 1", "100" }, board.Row(0));
+    }
+
+    [Fact]
+    public void FirstLocalRunShowsItsStatsAndWalkingInAgainSavesNothingMore()
+    {
+        PlayWithLocalBoard();
+        CompleteLevel(ETargetType.ETT_Positive_Easy);
+        RunUntil(() => File.Exists(LocalFile));
+        scene.Enter(board.trigger);
+        EngineHost.Run(0.5f);
+        Assert.Single(Saved());
+        Assert.Empty(EngineHost.errors);
     }
 
     static string Entry(string board, string user, int score, int daysAgo)
@@ -95,12 +108,12 @@ public class LeaderboardTests : LevelTest
     [Fact]
     public void OnlineRunIsPostedAndTheLevelsBoardsAndPersonalBestAreShown()
     {
-        using (var helper = new OmniHelperService("Ada", "secret"))
+        using (var helper = new OmniHelperService("Ada L", "secret"))
         using (OmniLiveServer server = StartServer())
         {
             string id = server.IdOf("TO_SF_Foundation");
-            server.Store(Entry(id, "Ada", 90, 1));
-            server.Store(Entry(id, "Ada", 40, 2));
+            server.Store(Entry(id, "Ada L", 90, 1));
+            server.Store(Entry(id, "Ada L", 40, 2));
             server.Store(Entry(id, "Bob", 150, 2));
             server.Store(Entry(id, "Cy", 50, 20));
             server.Store(Entry(id, "Di", 300, 60));
@@ -109,9 +122,9 @@ public class LeaderboardTests : LevelTest
             PlayRound(extra: s => board = LeaderboardBoard.Add(BoardLevel.TO_SF_Foundation, server.address));
             RunUntil(() => board.board.IsInitialized() && board.client.leaderboardEntriesOnlineMonth.Count == 3 && board.client.leaderboardEntriesOnlineWeek.Count == 2);
             EngineHost.Run(0.2f);
-            Assert.Equal(new[] { "Di", "Bob", "Ada", "Cy" }, board.client.leaderboardEntriesOnlineAll.Select(e => e.username));
-            Assert.Equal(new[] { "Bob", "Ada", "Cy" }, board.client.leaderboardEntriesOnlineMonth.Select(e => e.username));
-            Assert.Equal(new[] { "Bob", "Ada" }, board.client.leaderboardEntriesOnlineWeek.Select(e => e.username));
+            Assert.Equal(new[] { "Di", "Bob", "Ada L", "Cy" }, board.client.leaderboardEntriesOnlineAll.Select(e => e.username));
+            Assert.Equal(new[] { "Bob", "Ada L", "Cy" }, board.client.leaderboardEntriesOnlineMonth.Select(e => e.username));
+            Assert.Equal(new[] { "Bob", "Ada L" }, board.client.leaderboardEntriesOnlineWeek.Select(e => e.username));
             Assert.Equal(new[] { "Di", "300" }, board.Row(0).Skip(1));
 
             CompleteLevel(ETargetType.ETT_Positive_Easy, ETargetType.ETT_Positive_Medium);
@@ -121,19 +134,19 @@ public class LeaderboardTests : LevelTest
             Assert.True(board.board.personalBestNotification.TopScoreNotification.activeSelf);
             Assert.True(board.board.personalBestNotification.NewTopScorePanel.activeSelf);
             Assert.Equal("100", board.board.personalBestNotification.NewHighScoreTextScore.text);
-            Assert.Equal(new[] { "003", "Ada", "100" }, board.Row(2));
+            Assert.Equal(new[] { "003", "Ada L", "100" }, board.Row(2));
             Assert.Equal("100", board.board.omniLiveLevelStatsView[1].ScoreText.text);
             Assert.True(board.board.leaderboardButtonAllTime.GetComponent<BoxCollider>().enabled);
             board.board.UpdateActiveLeaderboardView(WWW_OmniLiveLeaderboard.EActiveLeaderboardView.Weekly);
             board.board.ViewDisplayTopScores();
             Assert.Equal(new[] { "001", "Bob", "150" }, board.Row(0));
-            Assert.Equal(new[] { "002", "Ada", "100" }, board.Row(1));
+            Assert.Equal(new[] { "002", "Ada L", "100" }, board.Row(1));
             Assert.Equal(new[] { "003", "", "" }, board.Row(2));
 
             scene = LevelScene.Load();
             board = LeaderboardBoard.Add(BoardLevel.TO_SF_Foundation, server.address);
             RunUntil(() => board.board.IsInitialized());
-            Assert.Equal(new[] { "Di", "Bob", "Ada", "Cy" }, board.client.leaderboardEntriesOnlineAll.Select(e => e.username));
+            Assert.Equal(new[] { "Di", "Bob", "Ada L", "Cy" }, board.client.leaderboardEntriesOnlineAll.Select(e => e.username));
             Assert.Equal(100, board.client.leaderboardEntriesOnlineAll[2].score);
         }
     }
@@ -162,19 +175,22 @@ public class LeaderboardTests : LevelTest
             server.Store(Entry(server.IdOf("TO_SF_Bastion"), "Ada", 120, 1));
             server.Store(Entry(server.IdOf("TO_SF_Bastion"), "Cy", 90, 1));
             LeaderboardBoard overall = null;
-            Play(0, s =>
+            for (int visit = 1; visit <= 2; visit++)
             {
-                overall = LeaderboardBoard.Add(BoardLevel.TO_SF_Overall, server.address);
-                LeaderboardBoard.Add(BoardLevel.TO_SF_Foundation, server.address);
-                LeaderboardBoard.Add(BoardLevel.TO_SF_Bastion, server.address);
-            });
-            RunUntil(() => WWW_OverallLeaderboard.NumberOfLevelsLoaded == 4);
-            EngineHost.Run(0.1f);
+                Play(0, s =>
+                {
+                    overall = LeaderboardBoard.Add(BoardLevel.TO_SF_Overall, server.address);
+                    LeaderboardBoard.Add(BoardLevel.TO_SF_Foundation, server.address);
+                    LeaderboardBoard.Add(BoardLevel.TO_SF_Bastion, server.address);
+                });
+                RunUntil(() => WWW_OverallLeaderboard.NumberOfLevelsLoaded == 4 * visit);
+                EngineHost.Run(0.1f);
 
-            Assert.Equal(new[] { "001", "Ada", "220" }, overall.Row(0));
-            Assert.Equal(new[] { "002", "Bob", "150" }, overall.Row(1));
-            Assert.Equal(new[] { "003", "Cy", "90" }, overall.Row(2));
-            Assert.Equal(new[] { "004", "", "" }, overall.Row(3));
+                Assert.Equal(new[] { "001", "Ada", "220" }, overall.Row(0));
+                Assert.Equal(new[] { "002", "Bob", "150" }, overall.Row(1));
+                Assert.Equal(new[] { "003", "Cy", "90" }, overall.Row(2));
+                Assert.Equal(new[] { "004", "", "" }, overall.Row(3));
+            }
         }
     }
 }

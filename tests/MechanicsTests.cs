@@ -327,14 +327,17 @@ public class MechanicsTests : EngineTest
     public void TimedTargetsRiseAndFallInTurn()
     {
         Behavior_TimedTarget timed = Make<Behavior_TimedTarget>("Posters");
-        Transform first = Make<Transform>("First", timed.gameObject), second = Make<Transform>("Second", timed.gameObject);
+        timed.transform.position = new Vector3(5, 3, 0);
+        Transform first = new GameObject("First").transform, second = new GameObject("Second").transform;
+        first.SetParent(timed.transform, false);
+        second.SetParent(timed.transform, false);
         first.localPosition = new Vector3(0, 2, 0);
         second.localPosition = new Vector3(0, 0, 0);
         timed.targets = new[] { first, second };
         timed.normalTarget = Target("Normal");
         timed.startDelay = 1f;
         EngineHost.Run(0.5f);
-        Assert.Equal(0f, first.localPosition.y);
+        Assert.Equal(Vector3.zero, first.localPosition);
         EngineHost.Run(0.5f + timed.moveTime + 0.15f);
         Assert.Equal(2f, first.localPosition.y, 1);
         Assert.Equal(0f, second.localPosition.y);

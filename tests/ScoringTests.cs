@@ -36,6 +36,19 @@ public class ScoringTests : LevelTest
         Assert.Empty(EngineHost.errors);
     }
 
+    [Fact]
+    public void EveryOtherLevelOfTheBuildListStartsAndScoresWithItsOwnData()
+    {
+        for (int level = 1; level < LevelScene.BuildScenes.Length - 1; level++)
+        {
+            PlayRound(level);
+            scene.ShootAt(scene.targets[0].transform.position);
+            Assert.Equal(level, scene.levelData.levelProperties[level].LevelID);
+            Assert.Equal(10, Round.score);
+            Assert.Empty(EngineHost.errors);
+        }
+    }
+
     [Theory]
     [InlineData(20.009f, 5)]
     [InlineData(20.011f, 4)]

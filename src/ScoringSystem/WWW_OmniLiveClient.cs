@@ -135,6 +135,7 @@ namespace ScoringSystem
                 Debug.LogError(www.error);
 
                 username = "Player 1";
+                bUseLocalLeaderboard = true;
                 if (bIsPosting)
                 {
                     SerializeLocalHighScoresData();
@@ -404,10 +405,8 @@ namespace ScoringSystem
                 leaderboardIndicesResponse = leaderboardIndicesResponse.Replace("\n", string.Empty);
                 leaderboardIndicesResponse = leaderboardIndicesResponse.Replace("\r", string.Empty);
                 // The raw response is a bare JSON array, so it is wrapped under a "Levels" key to
-                // give JObject.Parse an object; spaces are stripped only after wrapping, so the
-                // added key holds none either.
+                // give JObject.Parse an object.
                 leaderboardIndicesResponse = "{\"Levels\":" + leaderboardIndicesResponse + "}";
-                leaderboardIndicesResponse = leaderboardIndicesResponse.Replace(" ", string.Empty);
 
                 JObject jsonData = JObject.Parse(leaderboardIndicesResponse);
                 JArray levelIndicesArray = (JArray)jsonData["Levels"];
@@ -482,9 +481,6 @@ namespace ScoringSystem
                 // The body is a bare array; wrapping it under "Leaderboards" lets it parse as a
                 // JObject. For example, [{"score":5}] becomes {"Leaderboards":[{"score":5}]}.
                 leaderboardEntriesResponse = "{\"Leaderboards\":" + leaderboardEntriesResponse + "}";
-                // Removing every space also removes spaces inside string values such as usernames,
-                // so the username comparison below sees names without spaces.
-                leaderboardEntriesResponse = leaderboardEntriesResponse.Replace(" ", string.Empty);
 
                 JObject jsonData = JObject.Parse(leaderboardEntriesResponse);
                 JArray leaderboardDataArray = (JArray)jsonData["Leaderboards"];
@@ -588,7 +584,6 @@ namespace ScoringSystem
                 leaderboardEntriesResponse = leaderboardEntriesResponse.Replace("\n", string.Empty);
                 leaderboardEntriesResponse = leaderboardEntriesResponse.Replace("\r", string.Empty);
                 leaderboardEntriesResponse = "{\"Leaderboards\":" + leaderboardEntriesResponse + "}";
-                leaderboardEntriesResponse = leaderboardEntriesResponse.Replace(" ", string.Empty);
 
                 JObject jsonData = JObject.Parse(leaderboardEntriesResponse);
                 JArray leaderboardDataArray = (JArray)jsonData["Leaderboards"];
@@ -683,7 +678,6 @@ namespace ScoringSystem
                 leaderboardEntriesResponse = leaderboardEntriesResponse.Replace("\n", string.Empty);
                 leaderboardEntriesResponse = leaderboardEntriesResponse.Replace("\r", string.Empty);
                 leaderboardEntriesResponse = "{\"Leaderboards\":" + leaderboardEntriesResponse + "}";
-                leaderboardEntriesResponse = leaderboardEntriesResponse.Replace(" ", string.Empty);
 
                 JObject jsonData = JObject.Parse(leaderboardEntriesResponse);
                 JArray leaderboardDataArray = (JArray)jsonData["Leaderboards"];
@@ -1065,7 +1059,6 @@ namespace ScoringSystem
                     jsonLeaderboardData = "[" + jsonLeaderboardData + "]";
                 }
                 jsonLeaderboardData = "{\"Leaderboards\":" + jsonLeaderboardData + "}";
-                jsonLeaderboardData = jsonLeaderboardData.Replace(" ", string.Empty);
 
                 // After the wrapping above the string is never empty, so this branch always runs
                 // when the file exists.

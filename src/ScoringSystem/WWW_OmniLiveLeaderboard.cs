@@ -981,8 +981,8 @@ namespace ScoringSystem
                 switch (myActiveLeaderboardView)
                 {
                     case EActiveLeaderboardView.AllTime:
-                        // Only the all-time case returns early on an empty list; the other cases
-                        // index their lists directly and rely on the stored index being in range.
+                        // The all-time and local cases return early on an empty list; the monthly
+                        // and weekly cases rely on the stored index being in range.
                         if (numLeaderboardRecordsAllTime == 0)
                         {
                             return;
@@ -1058,6 +1058,10 @@ namespace ScoringSystem
 
                         break;
                     case EActiveLeaderboardView.Local:
+                        if (numLeaderboardRecordsLocal == 0)
+                        {
+                            return;
+                        }
                         time = TimeSpan.FromSeconds(omniLiveClient.leaderboardEntriesLocal[playerDataFoundInDBIndexLocal].levelStats.timeCompleted);
                         str = string.Format("{0:D2}:{1:D2}:{2:D2}", time.Minutes, time.Seconds, time.Milliseconds / 10);
 
