@@ -127,5 +127,8 @@ public class DesktopHelperTests : EngineTest
         Assert.True(camera.InFrustum(new Vector3(0, 0, 5)));
         Assert.False(camera.InFrustum(new Vector3(0, 0, -5)));
         Assert.False(camera.InFrustum(new Vector3(20, 0, 5)));
+        camera.orthographic = true;
+        Assert.True(camera.InFrustum(new Vector3(3, 2, 5)));
+        Assert.False(camera.InFrustum(new Vector3(0, 6, 5)));
     }
 }

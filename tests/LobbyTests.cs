@@ -12,7 +12,9 @@ public class LobbyTests : EngineTest
     {
         rig = PlayerRig.Build();
         modes = Make<Player_MovementModeSelection>("ModeSelection");
-        modes.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+        BoxCollider station = modes.gameObject.AddComponent<BoxCollider>();
+        station.isTrigger = true;
+        station.size = new Vector3(3, 4, 3);
         modes.coupledButton = PlayerRig.Button("Coupled", new Vector3(-1, 1.5f, 5));
         modes.partiallyCoupledButton = PlayerRig.Button("Soft", new Vector3(0, 1.5f, 5));
         modes.decoupledButton = PlayerRig.Button("Decoupled", new Vector3(1, 1.5f, 5));

@@ -17,15 +17,13 @@ public class OmniHelperTests : EngineTest
         {
             StartForceCoupledMode();
             RunUntil(() => helper.gameModePosts == 1);
-            Assert.Equal("\"ForwardBackStrafe\"", helper.gameMode);
-        }
-        EngineHost.Reset();
-        using (var helper = new OmniHelperService("Ada", "secret", "ForwardBackStrafe"))
-        {
+            Assert.Equal("ForwardBackStrafe", helper.gameMode);
+
+            EngineHost.Reset();
             StartForceCoupledMode();
-            RunUntil(() => helper.requests.Contains("GET /gamemode"));
+            RunUntil(() => helper.requests.FindAll(r => r == "GET /gamemode").Count == 2);
             EngineHost.Run(0.5f);
-            Assert.Equal(0, helper.gameModePosts);
+            Assert.Equal(1, helper.gameModePosts);
         }
     }
 

@@ -2,7 +2,7 @@ using Lorvirex;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>The player as the lobby and the levels hold it: camera, treadmill and two SteamVR controllers with guns.</summary>
+/// <summary>The player as the lobby and the levels hold it: a body collider round the camera, treadmill and two SteamVR controllers with guns.</summary>
 public class PlayerRig
 {
     public GameObject player;
@@ -18,6 +18,8 @@ public class PlayerRig
         rig.player = new GameObject("Player");
         rig.player.tag = "Player";
         rig.body = rig.player.AddComponent<BoxCollider>();
+        rig.body.center = new Vector3(0, 1, 0);
+        rig.body.size = new Vector3(0.5f, 2f, 0.5f);
         rig.omni = rig.player.AddComponent<OmniMovementComponent>();
         rig.camera = Child("Camera", rig.player).AddComponent<Camera>();
         rig.camera.tag = "MainCamera";

@@ -10,7 +10,7 @@ namespace StandIns
 
         readonly string userName;
         readonly string password;
-        /// <summary>The mode GET /gamemode reports; POST /gamemode replaces it with the body.</summary>
+        /// <summary>The mode GET /gamemode reports; POST /gamemode replaces it with the JSON string of its body.</summary>
         public string gameMode;
         public int gameModePosts;
 
@@ -34,7 +34,7 @@ namespace StandIns
                 case "GET /gamemode":
                     return (200, "OK", gameMode);
                 case "POST /gamemode":
-                    gameMode = body;
+                    gameMode = JsonConvert.DeserializeObject<string>(body);
                     gameModePosts++;
                     return (200, "OK", body);
                 default:

@@ -11,7 +11,7 @@ namespace UnityEngine
         public bool enabled = true;
         public bool isTrigger;
 
-        /// <summary>Distance along the ray to this collider, or null; the ray direction is normalized.</summary>
+        /// <summary>Distance along the ray to this collider, or null when it misses or holds the ray's origin; the ray direction is normalized.</summary>
         internal virtual float? Intersect(Ray ray) { return null; }
     }
 
@@ -28,7 +28,7 @@ namespace UnityEngine
             Vector3 o = inv * (ray.origin - t.position), d = inv * ray.direction;
             Vector3 half = new Vector3(Math.Abs(size.x * scale.x), Math.Abs(size.y * scale.y), Math.Abs(size.z * scale.z)) * 0.5f;
             Vector3 c = Vector3.Scale(center, scale);
-            float tmin = 0f, tmax = float.MaxValue;
+            float tmin = float.MinValue, tmax = float.MaxValue;
             for (int i = 0; i < 3; i++)
             {
                 float lo = c[i] - half[i], hi = c[i] + half[i];
@@ -38,7 +38,7 @@ namespace UnityEngine
                 tmin = Math.Max(tmin, t1); tmax = Math.Min(tmax, t2);
                 if (tmin > tmax) return null;
             }
-            return tmin;
+            return tmin >= 0f ? tmin : (float?)null;
         }
     }
 
@@ -54,7 +54,7 @@ namespace UnityEngine
             Vector3 c = transform.TransformPoint(center);
             Vector3 oc = ray.origin - c;
             float b = Vector3.Dot(oc, ray.direction), q = oc.sqrMagnitude - r * r;
-            if (q <= 0f) return 0f;
+            if (q < 0f) return null;
             float disc = b * b - q;
             if (disc < 0f || b > 0f) return null;
             return -b - (float)Math.Sqrt(disc);
@@ -191,17 +191,18 @@ namespace UnityEngine
         public bool orthographic;
         public float fieldOfView = 60f;
         public float aspect = 16f / 9f;
+        public float orthographicSize = 5f;
 
         public static Camera main
         {
             get { return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.gameObject.tag == "MainCamera"); }
         }
 
-        /// <summary>Perspective projection: (0,0) bottom left, (1,1) top right, z the distance in front of the camera.</summary>
+        /// <summary>Perspective or orthographic projection: (0,0) bottom left, (1,1) top right, z the distance in front of the camera.</summary>
         public Vector3 WorldToViewportPoint(Vector3 p)
         {
             Vector3 l = Quaternion.Inverse(transform.rotation) * (p - transform.position);
-            if (orthographic) return new Vector3(l.x, l.y, l.z);
+            if (orthographic) return new Vector3(0.5f + l.x / (orthographicSize * aspect) * 0.5f, 0.5f + l.y / orthographicSize * 0.5f, l.z);
             float tanY = (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad), tanX = tanY * aspect;
             if (Math.Abs(l.z) < 1e-6f) return new Vector3(0.5f, 0.5f, 0f);
             return new Vector3(0.5f + l.x / (l.z * tanX) * 0.5f, 0.5f + l.y / (l.z * tanY) * 0.5f, l.z);
