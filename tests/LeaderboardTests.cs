@@ -79,7 +79,7 @@ public class LeaderboardTests : LevelTest
     }
 
     [Fact]
-    public void FirstLocalRunShowsItsStatsAndWalkingInAgainSavesNothingMore()
+    public void FirstLocalRunThrowsNothingAndWalkingInAgainSavesNothingMore()
     {
         PlayWithLocalBoard();
         CompleteLevel(ETargetType.ETT_Positive_Easy);
