@@ -44,7 +44,7 @@ public class MechanicsTests : EngineTest
         Behavior_Patrol patrol = drone.gameObject.AddComponent<Behavior_Patrol>();
         patrol.nodesParent = new GameObject("Nodes").transform;
         patrol.nodesParent.position = new Vector3(0, 5, 0);
-        Make<Transform>("Node 1", patrol.nodesParent.gameObject).position = new Vector3(4, 5, 0);
+        PlayerRig.Child("Node 1", patrol.nodesParent.gameObject).transform.position = new Vector3(4, 5, 0);
         drone.turret = Turret("DroneTurret").gameObject;
         drone.turret.transform.SetParent(drone.transform, false);
         drone.explosion = Prefab("DroneExplosion");
@@ -328,9 +328,7 @@ public class MechanicsTests : EngineTest
     {
         Behavior_TimedTarget timed = Make<Behavior_TimedTarget>("Posters");
         timed.transform.position = new Vector3(5, 3, 0);
-        Transform first = new GameObject("First").transform, second = new GameObject("Second").transform;
-        first.SetParent(timed.transform, false);
-        second.SetParent(timed.transform, false);
+        Transform first = PlayerRig.Child("First", timed.gameObject).transform, second = PlayerRig.Child("Second", timed.gameObject).transform;
         first.localPosition = new Vector3(0, 2, 0);
         second.localPosition = new Vector3(0, 0, 0);
         timed.targets = new[] { first, second };

@@ -123,6 +123,8 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type t)
         {
+            // As in Unity, a game object has one Transform and cannot be given another.
+            if (t == typeof(Transform)) { Debug.LogError("Can't add component 'Transform': " + name + " already has one"); return null; }
             foreach (RequireComponent r in t.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (Type needed in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
                     if (needed != null && GetComponent(needed) == null) AddComponent(needed);
