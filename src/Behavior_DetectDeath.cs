@@ -40,9 +40,9 @@ public class Behavior_DetectDeath : MonoBehaviour {
             }
         }
 
-        // This stays true every frame until DoAction runs, so Invoke is queued again each frame
-        // during delayTime and DoAction can run several times.
-        if (shouldReact)
+        // This stays true every frame until DoAction runs, so Invoke is queued only while none is
+        // pending.
+        if (shouldReact && !IsInvoking("DoAction"))
         {
            Invoke("DoAction", delayTime);
         }

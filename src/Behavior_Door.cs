@@ -35,11 +35,11 @@ public class Behavior_Door : MonoBehaviour  {
 			return;
 		}
 
-        // Once moveTime has passed the slide is over; the last Lerp step may stop short of the end
-        // point by up to one frame.
+        // Once moveTime has passed the slide is over, and the door is put at its end point.
         if (Time.time - startMovementTime > moveTime)
         {
             isMoving = false;
+            transform.position = isOpening ? openPosition : closedPosition;
 
             if (DoorSound != null)
             {
@@ -75,12 +75,13 @@ public class Behavior_Door : MonoBehaviour  {
 
 	public void ActivateDoor()
     {
-        isOpening = true;
         if (isMoving)
         {
             // Reversing mid-move mirrors the elapsed time, e.g. 1 s into a 3 s move restarts as if
-            // 2 s had passed, so the door turns back from where it is without jumping.
-            startMovementTime = Time.time - (moveTime - (Time.time - startMovementTime));
+            // 2 s had passed, so the door turns back from where it is without jumping; a door
+            // already opening keeps its time.
+            if (!isOpening)
+                startMovementTime = Time.time - (moveTime - (Time.time - startMovementTime));
         }
         else
         {
@@ -89,14 +90,15 @@ public class Behavior_Door : MonoBehaviour  {
             startMovementTime = Time.time + moveDelay;
             Invoke("Delay", moveDelay);
         }
+        isOpening = true;
 	}
 
 	public void DeactivateDoor()
     {
-        isOpening = false;
         if (isMoving)
         {
-            startMovementTime = Time.time - (moveTime - (Time.time - startMovementTime));
+            if (isOpening)
+                startMovementTime = Time.time - (moveTime - (Time.time - startMovementTime));
             
         }
         else
@@ -104,6 +106,7 @@ public class Behavior_Door : MonoBehaviour  {
             startMovementTime = Time.time + moveDelay;
             Invoke("Delay", moveDelay);
         }
+        isOpening = false;
 	}
 
     void Delay()

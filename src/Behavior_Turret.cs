@@ -427,6 +427,8 @@ public class Behavior_Turret : MonoBehaviour {
 			// The first activation waits 1.2s for power-up before isActive is set. FireGun does
 			// nothing until then.
 			StartCoroutine ("DelayedStart");
+			// Potshot mode waits out the power-up, then keeps the turret up for potshotUpTime.
+			nextActivationTime = Time.time + 1.2f + potshotUpTime;
 		} else {
 			isActive = true;
 		}
@@ -460,7 +462,11 @@ public class Behavior_Turret : MonoBehaviour {
 	{
 		//if turret is inactive, all we have to do is spawn an explosion if we want to destroy it
 		if (!isActive) {
-			// An inactive turret has no animation or flame to stop, so it only explodes.
+			// An inactive turret has no flame to stop. One still powering up stops its power-up
+			// and its animations; then it only explodes.
+			StopCoroutine ("DelayedStart");
+			turretBaseAnimator.SetBool ("isActive",false);
+			turretGunAnimator.SetBool ("isActive",false);
 			if (isDestroyed) {			//Spawn explosion + set to destroy
 				Instantiate (turretExplosion, turretGun.position, this.transform.rotation);
 

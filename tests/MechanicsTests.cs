@@ -194,7 +194,8 @@ public class MechanicsTests : EngineTest
         Optimization_LoadObjects unload = Make<Optimization_LoadObjects>("Unload");
         unload.action = Optimization_LoadObjects.Action.SetInactive;
         unload.objects = new[] { wall };
-        turretDeath.objectsThatReact = new[] { unload.gameObject };
+        Behavior_Turret guard = Turret("Guard");
+        turretDeath.objectsThatReact = new[] { unload.gameObject, guard.gameObject };
         turretDeath.delayTime = 0.5f;
 
         GameObject[] targets = { Target("T1"), Target("T2") };
@@ -213,6 +214,7 @@ public class MechanicsTests : EngineTest
         Assert.False(wall.activeSelf);
         EngineHost.Step(0.02f);
         Assert.True(turretDeath == null);
+        Assert.Equal(2, guard.turretGun.GetComponent<Animator>().calls.Count(c => c == "bool:isActive=True"));
 
         Hide(targets[0]);
         EngineHost.Run(0.1f);

@@ -17,10 +17,13 @@ public class MoverTests : EngineTest
         EngineHost.Step(0.02f);
 
         door.ActivateDoor();
-        EngineHost.Run(door.moveDelay + door.moveTime + 0.1f);
+        EngineHost.Run(door.moveDelay + 0.5f);
+        door.ActivateDoor();
+        EngineHost.Step(0.02f);
+        Assert.InRange(door.transform.position.y, 0.9f, 1.2f);
+        EngineHost.Run(door.moveTime);
 
-        float step = 4f / door.moveTime * 0.02f;
-        Assert.InRange(Vector3.Distance(door.transform.position, door.moveTarget.position), 0f, step + 1e-4f);
+        Assert.Equal(door.moveTarget.position, door.transform.position);
         Assert.Equal(1, door.DoorSound.playCount);
         Assert.Equal(1, door.DoorSound.stopCount);
         Assert.Equal(1, door.DoorOpenSound.playCount);
@@ -28,7 +31,7 @@ public class MoverTests : EngineTest
 
         door.DeactivateDoor();
         EngineHost.Run(door.moveDelay + door.moveTime + 0.1f);
-        Assert.InRange(door.transform.position.magnitude, 0f, step + 1e-4f);
+        Assert.Equal(Vector3.zero, door.transform.position);
         Assert.Equal(1, door.DoorCloseSound.playCount);
     }
 

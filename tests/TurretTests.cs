@@ -150,6 +150,18 @@ public class TurretTests : LevelTest
     }
 
     [Fact]
+    public void TurretLeftWhilePoweringUpStaysDown()
+    {
+        PlayWithTurret();
+        EngineHost.SendTrigger(turret.gameObject, "OnTriggerEnter", scene.player.GetComponent<BoxCollider>());
+        EngineHost.Run(0.5f);
+        EngineHost.SendTrigger(turret.gameObject, "OnTriggerExit", scene.player.GetComponent<BoxCollider>());
+        EngineHost.Run(3f);
+        Assert.Equal(0, turret.turretShootingSound.playCount);
+        Assert.False(baseAnimator.GetBool("isActive"));
+    }
+
+    [Fact]
     public void SprinklerSweepsItsArcAndTurnsBackAtItsBounds()
     {
         PlayWithTurret(s =>
@@ -221,8 +233,12 @@ public class TurretTests : LevelTest
             turret.potshotUpTime = 1f;
             turret.potshotDownTime = 1f;
         });
-        turret.ActivateTurret();
-        EngineHost.Run(6f);
+        EngineHost.SendTrigger(turret.gameObject, "OnTriggerEnter", scene.player.GetComponent<BoxCollider>());
+        EngineHost.Run(1.1f);
+        Assert.Equal(0, turret.turretShootingSound.playCount);
+        EngineHost.Run(0.9f);
+        Assert.True(baseAnimator.GetBool("isActive"));
+        EngineHost.Run(4f);
         Assert.InRange(baseAnimator.calls.Count(c => c == "bool:isActive=True"), 3, 4);
         Assert.InRange(baseAnimator.calls.Count(c => c == "bool:isActive=False"), 2, 3);
     }

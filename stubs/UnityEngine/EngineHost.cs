@@ -160,6 +160,8 @@ namespace UnityEngine
             invokes.Add(new InvokeEntry { target = m, method = method, at = Time.time + delay, repeat = repeat });
         }
 
+        internal static bool IsInvoking(MonoBehaviour m, string method) { return invokes.Any(i => i.target == m && i.method == method); }
+
         static void RunInvokes()
         {
             foreach (InvokeEntry i in invokes.Where(i => i.at <= Time.time + 1e-5f).OrderBy(i => i.at).ToList())
