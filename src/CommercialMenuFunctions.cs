@@ -54,8 +54,9 @@ public class CommercialMenuFunctions : MonoBehaviour {
 	public void QuitGame()
 	{
 		if (!Application.isEditor) {
-			// Outside the editor the process is killed outright; the editor path uses
-			// Application.Quit instead.
+			// Outside the editor the process is killed outright, after the preferences are written
+			// to disk; the editor path uses Application.Quit instead.
+			PlayerPrefs.Save ();
 			System.Diagnostics.Process.GetCurrentProcess ().Kill ();
 		} else {
 			Application.Quit ();

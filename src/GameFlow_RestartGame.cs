@@ -27,6 +27,7 @@ public class GameFlow_RestartGame : MonoBehaviour
                 }
                 else
                 {
+                    DataManager_CurrentLevelStats.finalCumulativeTime = 0.0f;
                     UnityEngine.SceneManagement.SceneManager.LoadScene(0);
                 }
             }
@@ -39,6 +40,7 @@ public class GameFlow_RestartGame : MonoBehaviour
                 }
                 else
                 {
+                    DataManager_CurrentLevelStats.finalCumulativeTime = 0.0f;
                     UnityEngine.SceneManagement.SceneManager.LoadScene(11);
                 }
             }
@@ -53,6 +55,7 @@ public class GameFlow_RestartGame : MonoBehaviour
             }
             else
             {
+                PlayerPrefs.Save();
                 Process.GetCurrentProcess().Kill();
             }
         }

@@ -200,7 +200,7 @@ public class Main_GameController : MonoBehaviour {
 	public int GetNumRoundsInLevel()
 	{
 		// Falls back to a single round when level data is absent, so scenes without it still run.
-		if(sceneData != null && sceneData.levelProperties != null && sceneData.levelProperties[CurrentLevelID] != null)
+		if(sceneData != null && sceneData.levelProperties != null && CurrentLevelID < sceneData.levelProperties.Count && sceneData.levelProperties[CurrentLevelID] != null)
 		{
 		return sceneData.levelProperties[CurrentLevelID].RoundProperties.Count;
 		}

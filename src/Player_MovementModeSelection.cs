@@ -42,7 +42,7 @@ public class Player_MovementModeSelection : MonoBehaviour {
     private Text partiallyCoupledText;
     private Text decoupledText;
     /// <summary>
-    /// Holds one of 1, 0.3 or 0. The float comparisons elsewhere match only because the same
+    /// Holds one of 1, 0.3 or 0, or -1 while no mode has been chosen. The float comparisons elsewhere match only because the same
     /// literals are stored and read back unchanged.
     /// </summary>
     float currentActiveMode;
@@ -130,6 +130,7 @@ public class Player_MovementModeSelection : MonoBehaviour {
         else {
             // First run: every option starts grey and empty, and no description panel is shown.
             progressionBarrier.SetActive(true);
+            currentActiveMode = -1f;
             decoupledProgress = 0;
             decoupledSlider.value = decoupledProgress;
             decoupledImage.color = Color.grey;
