@@ -328,6 +328,10 @@ public class Player_DataManager : MonoBehaviour
 		{
 			levelStats [currentLevelID].targetsHitPerType [i] += roundStats [currentRoundID].targetsHitPerType [i];
 		}
+		for (int i = 0; i < numEventTypes; i++) 
+		{
+			levelStats [currentLevelID].eventBonusesPerType [i] += roundStats [currentRoundID].eventBonusesPerType [i];
+		}
 		levelStats [currentLevelID].shotsTaken += roundStats [currentRoundID].shotsTaken;
 		levelStats [currentLevelID].targetsHitTotal += roundStats [currentRoundID].targetsHitTotal;
 		levelStats [currentLevelID].targetsMissed += roundStats [currentRoundID].targetsMissed;

@@ -80,6 +80,15 @@ public class DisplayTests : LevelTest
     }
 
     [Fact]
+    public void SliderStartedBeforeTheLevelDataIsThereThrowsNothing()
+    {
+        Scoring_DisplayStatAsSlider display = Make<Scoring_DisplayStatAsSlider>("Score");
+        display.slider = display.gameObject.AddComponent<Slider>();
+        EngineHost.Step(0.02f);
+        Assert.Empty(EngineHost.errors);
+    }
+
+    [Fact]
     public void SlidersStarsAndDebugCanvasShowTheRound()
     {
         Slider current = null, best = null;

@@ -42,6 +42,7 @@ namespace ScoringSystem
             {
                 return;
             }
+            slider.maxValue = levelData.levelProperties[SceneManager.GetActiveScene().buildIndex].LevelExperiencePoints;
 
             switch (SliderType)
             {
@@ -72,9 +73,10 @@ namespace ScoringSystem
             scoringManagerMetrics = FindObjectOfType<Scoring_ScoringManagerMetrics>();
             levelData = FindObjectOfType<Scoring_LevelData>();
 
-            // Runs before the null checks in RefreshSlider, so a missing Scoring_LevelData at
-            // start throws here.
-            slider.maxValue = levelData.levelProperties[SceneManager.GetActiveScene().buildIndex].LevelExperiencePoints;
+            // A Scoring_LevelData that is missing at start is looked for again in Update, and
+            // RefreshSlider sets the range once it is there.
+            if (levelData != null)
+                slider.maxValue = levelData.levelProperties[SceneManager.GetActiveScene().buildIndex].LevelExperiencePoints;
             RefreshSlider();
         }
 

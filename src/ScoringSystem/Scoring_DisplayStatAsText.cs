@@ -232,8 +232,9 @@ namespace ScoringSystem
                     text.text = "- Penalties: " + ((int)roundStats.score - (roundStats.positivePoints + roundStats.runTimeStarRankingPoints + roundStats.roundHitStreakBonus + roundStats.accuracyPercentageBonus));
                     break;
                 case EStatType.EST_AccuracyPercentageBonus:
-                    // Unlike EST_AccuracyPercentage, there is no guard for zero shots here.
-                    text.text = "+ Accuracy Bonus (" + Mathf.Round(((float)roundStats.positiveTargetsHit / roundStats.shotsTaken) * 100) + "%): " + roundStats.accuracyPercentageBonus;
+                    // As with EST_AccuracyPercentage, no shots leaves the label as it was.
+                    if (roundStats.shotsTaken > 0)
+                        text.text = "+ Accuracy Bonus (" + Mathf.Round(((float)roundStats.positiveTargetsHit / roundStats.shotsTaken) * 100) + "%): " + roundStats.accuracyPercentageBonus;
                     break;
                 case EStatType.EST_RoundScoreWithTitle:
                     text.text = "Round Score: " + roundStats.score;
