@@ -49,6 +49,7 @@ public class Player_ForceCoupledMode : MonoBehaviour
 		{
 			serverPostResponse = web.text;
 		}
+		web.Dispose();
 	}
 
 	private IEnumerator CoroutineGetRequest(string url) 
@@ -68,6 +69,7 @@ public class Player_ForceCoupledMode : MonoBehaviour
 			Debug.Log(serverGetResponse);
 			CheckGetResponse(serverGetResponse);
 		}
+		web.Dispose();
 	}
 
 	private void CheckGetResponse(string getResponse)

@@ -17,8 +17,8 @@ public class WWW_Coroutine_HTTP : MonoBehaviour {
         try{
 
             String serializedData = JsonConvert.SerializeObject(postRequest);
-            // ASCII turns any non-ASCII character in the JSON into a question mark.
-            byte[] encodedSerializedData = Encoding.ASCII.GetBytes(serializedData.ToCharArray());
+            // UTF-8 keeps any non-ASCII character in the JSON.
+            byte[] encodedSerializedData = Encoding.UTF8.GetBytes(serializedData.ToCharArray());
             return CoroutinePostRequest( url, encodedSerializedData);
 
         }
@@ -54,6 +54,7 @@ public class WWW_Coroutine_HTTP : MonoBehaviour {
         {
             serverResponse = web.text;
         }
+        web.Dispose();
 
     }
 
@@ -79,6 +80,7 @@ public class WWW_Coroutine_HTTP : MonoBehaviour {
         {
             serverResponse = web.text;
         }
+        web.Dispose();
 
     }
 

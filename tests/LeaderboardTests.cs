@@ -152,6 +152,33 @@ public class LeaderboardTests : LevelTest
     }
 
     [Fact]
+    public void MonthlyViewTakesThePlayersBestAndRankFromTheMonthsList()
+    {
+        using (var helper = new OmniHelperService("Ada L", "secret"))
+        using (OmniLiveServer server = StartServer())
+        {
+            string id = server.IdOf("TO_SF_Foundation");
+            for (int i = 1; i <= 5; i++)
+            {
+                server.Store(Entry(id, "Old " + i, 200 + i, 60));
+            }
+            server.Store(Entry(id, "Ada L", 50, 60));
+            server.Store(Entry(id, "Bob", 150, 1));
+            PlayRound(extra: s => board = LeaderboardBoard.Add(BoardLevel.TO_SF_Foundation, server.address));
+            RunUntil(() => board.board.IsInitialized() && board.client.leaderboardEntriesOnlineAll.Count == 7 && board.client.leaderboardEntriesOnlineMonth.Count == 1);
+            board.board.UpdateActiveLeaderboardView(WWW_OmniLiveLeaderboard.EActiveLeaderboardView.Monthly);
+            board.board.UpdateViewsOnLevelComplete();
+            Assert.Equal("0", board.board.omniLiveLevelStatsView[1].ScoreText.text);
+
+            CompleteLevel(ETargetType.ETT_Positive_Easy, ETargetType.ETT_Positive_Medium);
+            RunUntil(() => server.Count == 8);
+            EngineHost.Run(0.1f);
+            board.board.ViewDisplayCurrentUserRank();
+            Assert.Equal(new[] { "002", "Ada L", "100" }, board.Row(1));
+        }
+    }
+
+    [Fact]
     public void LocalOnlyProfileKeepsTheBoardLocal()
     {
         using (new OmniHelperService("Ada", null))

@@ -296,6 +296,7 @@ namespace ScoringSystem
                     else
                     {
                         DeserializeLocalHighScoresData();
+                        omniLiveLeaderboard.ViewDisplayLocalOnly();
                     }
                 }
             }

@@ -684,12 +684,13 @@ namespace ScoringSystem
             {
                 deltaTime = 0;
 
-                // Display the current user's rank by default
-                if (playerDataFoundInDBIndexAllTime > 0)
+                // Display the current user's rank by default, from the player's row in the active view
+                int playerDataFoundInDBIndex = myActiveLeaderboardView == EActiveLeaderboardView.Monthly ? playerDataFoundInDBIndexMonth : myActiveLeaderboardView == EActiveLeaderboardView.Weekly ? playerDataFoundInDBIndexWeek : myActiveLeaderboardView == EActiveLeaderboardView.Local ? playerDataFoundInDBIndexLocal : playerDataFoundInDBIndexAllTime;
+                if (playerDataFoundInDBIndex > 0)
                 {
                     // Index 7 gives page 1, so ranks 6 to 10 are shown with the player's row among
                     // them.
-                    paginationIndex = playerDataFoundInDBIndexAllTime / MAX_NUM_SCORES_DISPLAYED;
+                    paginationIndex = playerDataFoundInDBIndex / MAX_NUM_SCORES_DISPLAYED;
                 }
                 else
                 {
@@ -974,8 +975,8 @@ namespace ScoringSystem
                 omniLiveLevelStatsView[0].AccuracyText.text = ((int)(((float)lStats.positiveTargetsHit / (float)lStats.shotsTaken) * 100)).ToString() + "%";
             }
 
-            // Update the UI panel for currently active leaderboard
-            if (bPlayerDataFoundInDBAllTime == true)
+            // Update the UI panel for currently active leaderboard, if the player was found in its list
+            if ((myActiveLeaderboardView == EActiveLeaderboardView.AllTime && bPlayerDataFoundInDBAllTime) || (myActiveLeaderboardView == EActiveLeaderboardView.Monthly && bPlayerDataFoundInDBMonth) || (myActiveLeaderboardView == EActiveLeaderboardView.Weekly && bPlayerDataFoundInDBWeek) || (myActiveLeaderboardView == EActiveLeaderboardView.Local && bPlayerDataFoundInDBLocal))
             {
                 // Check for out of bounds - there is a sparse case where a pb exists in the db, but not in the 100 pb query
                 switch (myActiveLeaderboardView)
@@ -998,10 +999,8 @@ namespace ScoringSystem
                         omniLiveLevelStatsView[1].AccuracyBonusText.text = omniLiveClient.leaderboardEntriesOnlineAll[playerDataFoundInDBIndexAllTime].levelStats.accuracyBonus.ToString();
                         omniLiveLevelStatsView[1].PenaltiesText.text = omniLiveClient.leaderboardEntriesOnlineAll[playerDataFoundInDBIndexAllTime].levelStats.penalties.ToString();
                         omniLiveLevelStatsView[1].CompletionTimeText.text = str;
-                        // The zero test uses the current run's hits, not the stored best's, so a
-                        // run with no hits shows "0%" for the personal best too, whatever the
-                        // stored accuracy was.
-                        if (lStats.positiveTargetsHit == 0)
+                        // The zero test uses the stored best's accuracy, not the current run's hits.
+                        if (omniLiveClient.leaderboardEntriesOnlineAll[playerDataFoundInDBIndexAllTime].levelStats.accuracy == 0)
                         {
                             omniLiveLevelStatsView[1].AccuracyText.text = "0%";
                         }
@@ -1025,7 +1024,7 @@ namespace ScoringSystem
                         omniLiveLevelStatsView[1].AccuracyBonusText.text = omniLiveClient.leaderboardEntriesOnlineMonth[playerDataFoundInDBIndexMonth].levelStats.accuracyBonus.ToString();
                         omniLiveLevelStatsView[1].PenaltiesText.text = omniLiveClient.leaderboardEntriesOnlineMonth[playerDataFoundInDBIndexMonth].levelStats.penalties.ToString();
                         omniLiveLevelStatsView[1].CompletionTimeText.text = str;
-                        if (lStats.positiveTargetsHit == 0)
+                        if (omniLiveClient.leaderboardEntriesOnlineMonth[playerDataFoundInDBIndexMonth].levelStats.accuracy == 0)
                         {
                             omniLiveLevelStatsView[1].AccuracyText.text = "0%";
                         }
@@ -1047,7 +1046,7 @@ namespace ScoringSystem
                         omniLiveLevelStatsView[1].AccuracyBonusText.text = omniLiveClient.leaderboardEntriesOnlineWeek[playerDataFoundInDBIndexWeek].levelStats.accuracyBonus.ToString();
                         omniLiveLevelStatsView[1].PenaltiesText.text = omniLiveClient.leaderboardEntriesOnlineWeek[playerDataFoundInDBIndexWeek].levelStats.penalties.ToString();
                         omniLiveLevelStatsView[1].CompletionTimeText.text = str;
-                        if (lStats.positiveTargetsHit == 0)
+                        if (omniLiveClient.leaderboardEntriesOnlineWeek[playerDataFoundInDBIndexWeek].levelStats.accuracy == 0)
                         {
                             omniLiveLevelStatsView[1].AccuracyText.text = "0%";
                         }
@@ -1073,7 +1072,7 @@ namespace ScoringSystem
                         omniLiveLevelStatsView[1].AccuracyBonusText.text = omniLiveClient.leaderboardEntriesLocal[playerDataFoundInDBIndexLocal].levelStats.accuracyBonus.ToString();
                         omniLiveLevelStatsView[1].PenaltiesText.text = omniLiveClient.leaderboardEntriesLocal[playerDataFoundInDBIndexLocal].levelStats.penalties.ToString();
                         omniLiveLevelStatsView[1].CompletionTimeText.text = str;
-                        if (lStats.positiveTargetsHit == 0)
+                        if (omniLiveClient.leaderboardEntriesLocal[playerDataFoundInDBIndexLocal].levelStats.accuracy == 0)
                         {
                             omniLiveLevelStatsView[1].AccuracyText.text = "0%";
                         }
@@ -1126,7 +1125,8 @@ namespace ScoringSystem
                 personalBestNotification.OldTopScorePanel.SetActive(false);
                 personalBestNotification.NewHighScoreTextScore.text = currentData.score.ToString();
 
-                // Timeout Notification
+                // Timeout Notification, replacing the timeout of an earlier notification
+                CancelInvoke("HidePersonalBestNotification");
                 Invoke("HidePersonalBestNotification", 10.0f);
             }
 
@@ -1138,7 +1138,8 @@ namespace ScoringSystem
                 personalBestNotification.PersonalBestText.text = "Personal Best: " + personalBest.score.ToString();
                 personalBestNotification.CurrentScoreText.text = "Current Score: " + currentData.score.ToString();
 
-                // Timeout Notification
+                // Timeout Notification, replacing the timeout of an earlier notification
+                CancelInvoke("HidePersonalBestNotification");
                 Invoke("HidePersonalBestNotification", 10.0f);
             }
         }

@@ -161,6 +161,7 @@ namespace UnityEngine
         }
 
         internal static bool IsInvoking(MonoBehaviour m, string method) { return invokes.Any(i => i.target == m && i.method == method); }
+        internal static void CancelInvoke(MonoBehaviour m, string method) { invokes.RemoveAll(i => i.target == m && i.method == method); }
 
         static void RunInvokes()
         {

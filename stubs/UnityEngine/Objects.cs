@@ -309,6 +309,7 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) { EngineHost.AddInvoke(this, methodName, time, -1f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineHost.AddInvoke(this, methodName, time, repeatRate); }
         public bool IsInvoking(string methodName) { return EngineHost.IsInvoking(this, methodName); }
+        public void CancelInvoke(string methodName) { EngineHost.CancelInvoke(this, methodName); }
     }
 
     public class Transform : Component, IEnumerable

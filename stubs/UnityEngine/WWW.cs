@@ -6,12 +6,13 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW
+    public class WWW : IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
         readonly Task task;
         string body;
         string failure;
+        bool disposed;
 
         public WWW(string url) : this(url, null, null) { }
         public WWW(string url, byte[] postData) : this(url, postData, null) { }
@@ -43,7 +44,9 @@ namespace UnityEngine
         }
 
         public bool isDone { get { return task.IsCompleted; } }
-        public string text { get { return isDone ? body ?? "" : ""; } }
-        public string error { get { return isDone ? failure : null; } }
+        public string text { get { Check(); return isDone ? body ?? "" : ""; } }
+        public string error { get { Check(); return isDone ? failure : null; } }
+        public void Dispose() { disposed = true; body = null; }
+        void Check() { if (disposed) throw new ObjectDisposedException("WWW"); }
     }
 }
