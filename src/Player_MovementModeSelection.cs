@@ -42,8 +42,8 @@ public class Player_MovementModeSelection : MonoBehaviour {
     private Text partiallyCoupledText;
     private Text decoupledText;
     /// <summary>
-    /// Holds one of 1, 0.3 or 0, or -1 while no mode has been chosen. The float comparisons elsewhere match only because the same
-    /// literals are stored and read back unchanged.
+    /// Holds one of 1, 0.3 or 0, or -1 while no mode has been chosen. The float comparisons
+    /// elsewhere match only because the same literals are stored and read back unchanged.
     /// </summary>
     float currentActiveMode;
     SteamVR_TrackedObject[] steamVR_TrackedObjects;

@@ -87,6 +87,9 @@ public class TurretTests : LevelTest
         scene.player.transform.position = Vector3.zero;
     }
 
+    /// <summary>Sends the turret's trigger the player's contact, as physics does when the player walks in or out.</summary>
+    void PlayerTrigger(string message) { EngineHost.SendTrigger(turret.gameObject, message, scene.player.GetComponent<BoxCollider>()); }
+
     [Fact]
     public void TurretBulletHittingThePlayerCostsPointsAndShowsTheVisorAndPenalty()
     {
@@ -129,7 +132,7 @@ public class TurretTests : LevelTest
     public void TriggerWakesTheTurretWhichTurnsToThePlayerAndFiresAtItsRate()
     {
         PlayWithTurret();
-        EngineHost.SendTrigger(turret.gameObject, "OnTriggerEnter", scene.player.GetComponent<BoxCollider>());
+        PlayerTrigger("OnTriggerEnter");
         Assert.True(baseAnimator.GetBool("isActive"));
         Assert.Equal(turret.activateSound, turret.audioSrc.clip);
         EngineHost.Run(1.1f);
@@ -142,7 +145,7 @@ public class TurretTests : LevelTest
         Assert.InRange(turret.turretShootingSound.playCount, 3, 5);
         Assert.True(Round.hitsFromTurret > 0);
 
-        EngineHost.SendTrigger(turret.gameObject, "OnTriggerExit", scene.player.GetComponent<BoxCollider>());
+        PlayerTrigger("OnTriggerExit");
         int shots = turret.turretShootingSound.playCount;
         EngineHost.Run(2f);
         Assert.Equal(shots, turret.turretShootingSound.playCount);
@@ -153,9 +156,9 @@ public class TurretTests : LevelTest
     public void TurretLeftWhilePoweringUpStaysDown()
     {
         PlayWithTurret();
-        EngineHost.SendTrigger(turret.gameObject, "OnTriggerEnter", scene.player.GetComponent<BoxCollider>());
+        PlayerTrigger("OnTriggerEnter");
         EngineHost.Run(0.5f);
-        EngineHost.SendTrigger(turret.gameObject, "OnTriggerExit", scene.player.GetComponent<BoxCollider>());
+        PlayerTrigger("OnTriggerExit");
         EngineHost.Run(3f);
         Assert.Equal(0, turret.turretShootingSound.playCount);
         Assert.False(baseAnimator.GetBool("isActive"));
@@ -233,7 +236,7 @@ public class TurretTests : LevelTest
             turret.potshotUpTime = 1f;
             turret.potshotDownTime = 1f;
         });
-        EngineHost.SendTrigger(turret.gameObject, "OnTriggerEnter", scene.player.GetComponent<BoxCollider>());
+        PlayerTrigger("OnTriggerEnter");
         EngineHost.Run(1.1f);
         Assert.Equal(0, turret.turretShootingSound.playCount);
         EngineHost.Run(0.9f);
