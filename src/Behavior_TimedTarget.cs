@@ -47,12 +47,12 @@ public class Behavior_TimedTarget : MonoBehaviour {
 		if (!isPairOfTargets) {
 			if (moveFirstTarget) {
 				Destroy (targets [1].gameObject);
-				Transform temp = (Transform)targets [0];
+				Transform temp = targets [0];
 				targets = new Transform[1];
 				targets [0] = temp;
 			} else {
 				Destroy (targets [0].gameObject);
-				Transform temp = (Transform)targets [1];
+				Transform temp = targets [1];
 				targets = new Transform[1];
 				targets [0] = temp;
 			}

@@ -520,9 +520,9 @@ public class Player_MovementModeSelection : MonoBehaviour {
         }
         foreach (SteamVR_TrackedObject steamVR_TrackedObject in steamVR_TrackedObjects) {
             if (steamVR_TrackedObject.isActiveAndEnabled) {
-                // The button is polled as a raw mask, and GetPressDown is true only on the frame
-                // the press starts, so holding it does not re-save every frame.
-                if (SteamVR_Controller.Input((int)steamVR_TrackedObject.index).GetPressDown(0x200000000)) {
+                // GetPressDown is true only on the frame the press starts, so holding the trigger
+                // does not re-save every frame.
+                if (SteamVR_Controller.Input((int)steamVR_TrackedObject.index).GetPressDown(SteamVR_Controller.ButtonMask.Trigger)) {
                     return true;
                 }
             }
@@ -531,7 +531,7 @@ public class Player_MovementModeSelection : MonoBehaviour {
     }
 
     private bool activateInput(int index) {
-        if (SteamVR_Controller.Input((int)index).GetPressDown(0x200000000)) {
+        if (SteamVR_Controller.Input(index).GetPressDown(SteamVR_Controller.ButtonMask.Trigger)) {
             return true;
         }
         return false;

@@ -20,7 +20,7 @@ public class Target_InfiniteTarget : MonoBehaviour {
 		//Start spawning targets for respective spawn locations
 		for (int i = 0; i < targetSpawnLocation.Length; i++) {
 		
-			GameObject target = (GameObject)Instantiate (
+			GameObject target = Instantiate (
 				newTarget, targetSpawnLocation [i].position,
 				targetSpawnLocation [i].rotation);
 
@@ -66,7 +66,7 @@ public class Target_InfiniteTarget : MonoBehaviour {
 		
 			GameObject oldTarget = targetsListeningTo[i];
 
-			GameObject target = (GameObject)Instantiate (
+			GameObject target = Instantiate (
 				newTarget, targetSpawnLocation [i].position,
 				targetSpawnLocation [i].rotation);
 

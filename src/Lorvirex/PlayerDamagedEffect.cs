@@ -73,7 +73,7 @@ namespace Lorvirex
                 if (anchor != null)
                 {
                     // Create a new "Points Indicator" gameobject and instantiate it.
-                    Transform newNegPointInd = Instantiate(negativePointIndicatorPrefab, anchor.transform.position, anchor.transform.rotation) as Transform;
+                    Transform newNegPointInd = Instantiate(negativePointIndicatorPrefab, anchor.transform.position, anchor.transform.rotation);
 
                     // Get the "Textmesh" component so we can change the text string.
                     negativeTextMesh = newNegPointInd.GetComponent<TextMesh>();

@@ -399,22 +399,22 @@ namespace ScoringSystem
             // With zero shots this divides by zero and gives NaN or infinity. Infinity (hits over
             // zero shots) takes the top bonus, while NaN fails every check and gives 0. Bands: 80%
             // or more gives 20, 60% 15, 40% 10, 20% 5.
-            if (((float)roundStats.positiveTargetsHit / (float)roundStats.shotsTaken * 100) >= 80f)
+            if (((float)roundStats.positiveTargetsHit / roundStats.shotsTaken * 100) >= 80f)
             {
                 roundStats.accuracyPercentageBonus = 20;
                 roundStats.score += roundStats.accuracyPercentageBonus;
             }
-            else if (((float)roundStats.positiveTargetsHit / (float)roundStats.shotsTaken * 100) >= 60f)
+            else if (((float)roundStats.positiveTargetsHit / roundStats.shotsTaken * 100) >= 60f)
             {
                 roundStats.accuracyPercentageBonus = 15;
                 roundStats.score += roundStats.accuracyPercentageBonus;
             }
-            else if (((float)roundStats.positiveTargetsHit / (float)roundStats.shotsTaken * 100) >= 40f)
+            else if (((float)roundStats.positiveTargetsHit / roundStats.shotsTaken * 100) >= 40f)
             {
                 roundStats.accuracyPercentageBonus = 10;
                 roundStats.score += roundStats.accuracyPercentageBonus;
             }
-            else if (((float)roundStats.positiveTargetsHit / (float)roundStats.shotsTaken * 100) >= 20f)
+            else if (((float)roundStats.positiveTargetsHit / roundStats.shotsTaken * 100) >= 20f)
             {
                 roundStats.accuracyPercentageBonus = 5;
                 roundStats.score += roundStats.accuracyPercentageBonus;

@@ -972,7 +972,7 @@ namespace ScoringSystem
                 // Integer percent, truncated: 7 hits of 9 shots gives 0.777 * 100 = 77.7, shown as
                 // "77%". The guard above tests hits, not shots, so shotsTaken of zero with nonzero
                 // hits would divide by zero in float and yield infinity.
-                omniLiveLevelStatsView[0].AccuracyText.text = ((int)(((float)lStats.positiveTargetsHit / (float)lStats.shotsTaken) * 100)).ToString() + "%";
+                omniLiveLevelStatsView[0].AccuracyText.text = ((int)(((float)lStats.positiveTargetsHit / lStats.shotsTaken) * 100)).ToString() + "%";
             }
 
             // Update the UI panel for currently active leaderboard, if the player was found in its list
@@ -1104,7 +1104,7 @@ namespace ScoringSystem
                 }
                 else
                 {
-                    omniLiveLevelStatsView[1].AccuracyText.text = ((int)(((float)lStats.positiveTargetsHit / (float)lStats.shotsTaken) * 100)).ToString() + "%";
+                    omniLiveLevelStatsView[1].AccuracyText.text = ((int)(((float)lStats.positiveTargetsHit / lStats.shotsTaken) * 100)).ToString() + "%";
                 }
 
 
