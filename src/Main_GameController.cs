@@ -23,10 +23,10 @@ public class Main_GameController : MonoBehaviour {
 	/// </summary>
 	private void Awake() 
 	{ 
-        Component[] listR = this.GetComponentsInChildren(typeof(Target_IsShot), true); 
-        foreach(var tempobj in listR) 
+        Component[] targetComponents = this.GetComponentsInChildren(typeof(Target_IsShot), true); 
+        foreach(var targetComponent in targetComponents) 
         { 
-            tempobj.gameObject.GetComponent<Target_IsShot>().mainGameController = this; 
+            targetComponent.gameObject.GetComponent<Target_IsShot>().mainGameController = this; 
         } 
         // The build index doubles as the key into sceneData.levelProperties.
         CurrentLevelID = SceneManager.GetActiveScene().buildIndex; 

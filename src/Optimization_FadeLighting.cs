@@ -26,10 +26,10 @@ public class Optimization_FadeLighting : MonoBehaviour {
 		public Light light;
 		public float originalIntensity;
 		
-		public LightData(Light l, float intenisty)
+		public LightData(Light l, float intensity)
 		{
 			light = l;
-			originalIntensity = intenisty;
+			originalIntensity = intensity;
 		}
 	}
 	

@@ -51,7 +51,7 @@ public class Player_MovementModeSelection : MonoBehaviour {
     /// Per-frame flags for which button some controller's ray already hit. They stop the second
     /// controller's pass from clearing a fill the first controller set in the same frame.
     /// </summary>
-    bool isCoupledHit, isSCoupledHit, isDecoupledHit;
+    bool isCoupledHit, isPartiallyCoupledHit, isDecoupledHit;
     /// <summary>
     /// Snapshot of the mode at the start of this frame's controller loop, taken before any confirm
     /// can change it.
@@ -180,7 +180,7 @@ public class Player_MovementModeSelection : MonoBehaviour {
                     prevActiveMode = currentActiveMode;
                     isCoupledHit = false;
                     isDecoupledHit = false;
-                    isSCoupledHit = false;
+                    isPartiallyCoupledHit = false;
                     foreach (SteamVR_TrackedObject steamVR_TrackedObject in steamVR_TrackedObjects) {
                         Lorvirex.Weapon weapon =
                             steamVR_TrackedObject.GetComponentInChildren<Lorvirex.Weapon>();
@@ -357,7 +357,7 @@ public class Player_MovementModeSelection : MonoBehaviour {
                     decoupledText.color = Color.black;
                 }
 
-                if (currentActiveMode != 0.3f && isSCoupledHit == false) {
+                if (currentActiveMode != 0.3f && isPartiallyCoupledHit == false) {
                     partiallyCoupledProgress = 0;
                     partiallyCoupledSlider.value = partiallyCoupledProgress;
                     partiallyCoupledImage.color = Color.grey;
@@ -418,7 +418,7 @@ public class Player_MovementModeSelection : MonoBehaviour {
                     partiallyCoupledText.color = Color.black;
                 }
 
-                isSCoupledHit = true;
+                isPartiallyCoupledHit = true;
 
                 partiallyCoupledProgress = 1;
                 partiallyCoupledSlider.value = partiallyCoupledProgress;
@@ -442,7 +442,7 @@ public class Player_MovementModeSelection : MonoBehaviour {
             }
             else if (hit.collider.gameObject == decoupledButton) {
 
-                if (currentActiveMode != 0.3f && isSCoupledHit == false) {
+                if (currentActiveMode != 0.3f && isPartiallyCoupledHit == false) {
                     partiallyCoupledProgress = 0;
                     partiallyCoupledSlider.value = partiallyCoupledProgress;
                     partiallyCoupledImage.color = Color.grey;
@@ -490,7 +490,7 @@ public class Player_MovementModeSelection : MonoBehaviour {
                     decoupledSlider.value = decoupledProgress;
                 }
 
-                if (currentActiveMode != 0.3f && isSCoupledHit == false) {
+                if (currentActiveMode != 0.3f && isPartiallyCoupledHit == false) {
                     partiallyCoupledProgress = 0;
                     partiallyCoupledSlider.value = partiallyCoupledProgress;
                 }

@@ -15,17 +15,17 @@ public class Target_GroupReact : MonoBehaviour {
 	void Update () {
 
 		//Check list for targets still active
-		bool LanguageDone = true;
+		bool allTargetsOff = true;
 		foreach (GameObject go in targetsListeningTo) {
 			if (go.GetComponent<MeshRenderer> ().enabled) {
-				LanguageDone = false;
+				allTargetsOff = false;
 				break;
 			}
 
 		}
 
 		//All targets turned off? make these targets move or turn on
-		if (LanguageDone) {
+		if (allTargetsOff) {
 		
 			// Every entry in targetsToReact needs a Target_Animation component.
 			if (enableTheseTargets) {

@@ -52,10 +52,10 @@ public class Target_InfiniteTarget : MonoBehaviour {
 		
 			//Get the target
 			GameObject target = targetsListeningTo[i].GetComponentInChildren<Target_IsShot>().gameObject;
-			MeshRenderer tarMesh = target.GetComponent<MeshRenderer> ();
+			MeshRenderer targetMesh = target.GetComponent<MeshRenderer> ();
 
 			//If we find targets that are active already, just return
-			if (tarMesh.enabled) {
+			if (targetMesh.enabled) {
 				return;
 			}
 

@@ -52,16 +52,16 @@ namespace Lorvirex
         IEnumerator DamageEffect ()
         {
             damageEffectRunning = true;
-            foreach(GameObject dvisor in damageVisorList)
+            foreach(GameObject damageVisor in damageVisorList)
             {
-                dvisor.SetActive(true);
-                dvisor.SendMessage("StartFade", SendMessageOptions.DontRequireReceiver);
+                damageVisor.SetActive(true);
+                damageVisor.SendMessage("StartFade", SendMessageOptions.DontRequireReceiver);
          
             }
             yield return new WaitForSeconds(0.5f);
-            foreach(GameObject dvisor in damageVisorList)
+            foreach(GameObject damageVisor in damageVisorList)
             {
-                dvisor.SetActive(false);
+                damageVisor.SetActive(false);
             }
 		    damageEffectRunning = false;
 	    }
@@ -73,14 +73,14 @@ namespace Lorvirex
                 if (anchor != null)
                 {
                     // Create a new "Points Indicator" gameobject and instantiate it.
-                    Transform newNegPointInd = Instantiate(negativePointIndicatorPrefab, anchor.transform.position, anchor.transform.rotation);
+                    Transform negativePointIndicator = Instantiate(negativePointIndicatorPrefab, anchor.transform.position, anchor.transform.rotation);
 
                     // Get the "Textmesh" component so we can change the text string.
-                    negativeTextMesh = newNegPointInd.GetComponent<TextMesh>();
+                    negativeTextMesh = negativePointIndicator.GetComponent<TextMesh>();
                     negativeTextMesh.text = "-" + pointsLostInt.ToString() + " pts";
 
                     // Get the "billboard script" component so we can control the script.
-                    negativeBillboard = newNegPointInd.GetComponent<Target_3DTextBillboard>();
+                    negativeBillboard = negativePointIndicator.GetComponent<Target_3DTextBillboard>();
                     // Run the animation on the instantiated object
                     negativeBillboard.PlayPointsAnimation(cameraRef);
                 }

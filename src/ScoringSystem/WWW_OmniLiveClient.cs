@@ -1012,8 +1012,8 @@ namespace ScoringSystem
             {
                 // Success only means the name resolved through DNS; it makes no request to the
                 // host.
-                System.Net.IPHostEntry i = System.Net.Dns.GetHostEntry("www.google.com");
-                Debug.Log(i.ToString());
+                System.Net.IPHostEntry hostEntry = System.Net.Dns.GetHostEntry("www.google.com");
+                Debug.Log(hostEntry.ToString());
                 Debug.Log("Connected to Internet");
                 return true;
             }
