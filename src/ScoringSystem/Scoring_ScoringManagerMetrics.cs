@@ -138,8 +138,7 @@ namespace ScoringSystem
 
         void Load()
         {
-            System.Type type = typeof(TextAsset);
-            file = (TextAsset)Resources.Load(fileName, type);
+            file = (TextAsset)Resources.Load(fileName, typeof(TextAsset));
 
             if (file == null)
             {

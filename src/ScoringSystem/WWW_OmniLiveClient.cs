@@ -412,8 +412,7 @@ namespace ScoringSystem
                 JObject jsonData = JObject.Parse(leaderboardIndicesResponse);
                 JArray levelIndicesArray = (JArray)jsonData["Levels"];
 
-                string currentLevelName = string.Empty;
-                currentLevelName = myLeaderboardLevelName.ToString();
+                string currentLevelName = myLeaderboardLevelName.ToString();
 
                 // Reset before the search so that a level with no matching entry leaves an empty
                 // id, not one from an earlier sync.
@@ -510,12 +509,7 @@ namespace ScoringSystem
                             omniLiveLeaderboard.SetbPlayerDataFoundInDBAllTime(true);
                         }
 
-                        LeaderboardData newLeaderboardDataEntry = new LeaderboardData();
-                        newLeaderboardDataEntry.levelStats = new LeaderboardLevelStats();
-
-                        // The deserialized object replaces the one built just above, so levelStats
-                        // comes from the JSON alone.
-                        newLeaderboardDataEntry = JsonConvert.DeserializeObject<LeaderboardData>(leaderboardEntry.ToString());
+                        LeaderboardData newLeaderboardDataEntry = JsonConvert.DeserializeObject<LeaderboardData>(leaderboardEntry.ToString());
                         leaderboardEntriesOnlineAll.Add(newLeaderboardDataEntry);
 
                         // We add all of the level ids to this list so we can reference the leaderboardId for each level
@@ -613,10 +607,7 @@ namespace ScoringSystem
                             omniLiveLeaderboard.SetbPlayerDataFoundInDBMonth(true);
                         }
 
-                        LeaderboardData newLeaderboardDataEntry = new LeaderboardData();
-                        newLeaderboardDataEntry.levelStats = new LeaderboardLevelStats();
-
-                        newLeaderboardDataEntry = JsonConvert.DeserializeObject<LeaderboardData>(leaderboardEntry.ToString());
+                        LeaderboardData newLeaderboardDataEntry = JsonConvert.DeserializeObject<LeaderboardData>(leaderboardEntry.ToString());
 
                         leaderboardEntriesOnlineMonth.Add(newLeaderboardDataEntry);
                     }
@@ -707,10 +698,7 @@ namespace ScoringSystem
                             omniLiveLeaderboard.SetbPlayerDataFoundInDBWeek(true);
                         }
 
-                        LeaderboardData newLeaderboardDataEntry = new LeaderboardData();
-                        newLeaderboardDataEntry.levelStats = new LeaderboardLevelStats();
-
-                        newLeaderboardDataEntry = JsonConvert.DeserializeObject<LeaderboardData>(leaderboardEntry.ToString());
+                        LeaderboardData newLeaderboardDataEntry = JsonConvert.DeserializeObject<LeaderboardData>(leaderboardEntry.ToString());
 
                         leaderboardEntriesOnlineWeek.Add(newLeaderboardDataEntry);
                     }
@@ -982,8 +970,7 @@ namespace ScoringSystem
             get
             {
                 Uri uri = new Uri("http://www.google.com");
-                string hostUrl = string.Format("{0}", uri.Host);
-                string host = hostUrl;
+                string host = uri.Host;
 
                 bool pingable = false;
                 System.Net.NetworkInformation.Ping pinger = new System.Net.NetworkInformation.Ping();
@@ -1100,10 +1087,7 @@ namespace ScoringSystem
                                 omniLiveLeaderboard.SetbPlayerDataFoundInDBLocal(true);
                             }
 
-                            LeaderboardData newLeaderboardDataEntry = new LeaderboardData();
-                            newLeaderboardDataEntry.levelStats = new LeaderboardLevelStats();
-
-                            newLeaderboardDataEntry = JsonConvert.DeserializeObject<LeaderboardData>(leaderboardEntry.ToString());
+                            LeaderboardData newLeaderboardDataEntry = JsonConvert.DeserializeObject<LeaderboardData>(leaderboardEntry.ToString());
 
                             // We need to check the version here on the first deserialization, if it's not the same version discard this leaderboard entry because we cant guarantee how much memory we've allocated for it
                             if (newLeaderboardDataEntry.version == currentVersion)
@@ -1147,8 +1131,7 @@ namespace ScoringSystem
         private void SerializeLocalHighScoresData()
         {
             // File name depends on level name
-            string filename = string.Empty;
-            filename = myLeaderboardLevelName.ToString() + "_OmniOnline.dat";
+            string filename = myLeaderboardLevelName.ToString() + "_OmniOnline.dat";
 
             // DATA WE GENERATE TO UPDATE OUR LOCAL LEADERBOARD DATA
             LeaderboardData leaderboardDataEntry = new LeaderboardData();

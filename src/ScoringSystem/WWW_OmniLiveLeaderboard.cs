@@ -1200,28 +1200,18 @@ namespace ScoringSystem
                     // Update button colors
                     var leaderboardButtonAllTimeImage = leaderboardButtonAllTime.GetComponent<Image>();
                     var leaderboardButtonAllTimeText = leaderboardButtonAllTime.GetComponentInChildren<Text>();
-                    Color buttonAllTimeColor = leaderboardButtonAllTimeImage.color;
-                    // The colour read on the line above is overwritten at once; only the assigned
-                    // constant takes effect.
-                    buttonAllTimeColor = Color.green;
-                    leaderboardButtonAllTimeImage.color = buttonAllTimeColor;
-                    Color buttonAllTimeTextColor = leaderboardButtonAllTimeText.color;
-                    buttonAllTimeTextColor = Color.white;
-                    leaderboardButtonAllTimeText.color = buttonAllTimeTextColor;
+                    leaderboardButtonAllTimeImage.color = Color.green;
+                    leaderboardButtonAllTimeText.color = Color.white;
 
                     GameObject[] buttons = { leaderboardButtonMonth, leaderboardButtonWeek, leaderboardButtonLocal };
                     foreach (var item in buttons)
                     {
                         var leaderboardButtonImage = item.GetComponent<Image>();
                         var leaderboardButtonText = item.GetComponentInChildren<Text>();
-                        Color buttonColor = leaderboardButtonImage.color;
                         // Inactive buttons get a fixed dark grey at full alpha, which also undoes
                         // the 0.1 alpha set by ViewDisplayLocalOnly if the view is switched back.
-                        buttonColor = new Color32(81, 81, 81, 255);
-                        leaderboardButtonImage.color = buttonColor;
-                        Color buttonTextColor = leaderboardButtonText.color;
-                        buttonTextColor = Color.white;
-                        leaderboardButtonText.color = buttonTextColor;
+                        leaderboardButtonImage.color = new Color32(81, 81, 81, 255);
+                        leaderboardButtonText.color = Color.white;
 
                     }
 
@@ -1232,24 +1222,16 @@ namespace ScoringSystem
                     // Update button colors
                     var leaderboardButtonMonthImage = leaderboardButtonMonth.GetComponent<Image>();
                     var leaderboardButtonMonthText = leaderboardButtonMonth.GetComponentInChildren<Text>();
-                    Color buttonMonthColor = leaderboardButtonMonthImage.color;
-                    buttonMonthColor = Color.green;
-                    leaderboardButtonMonthImage.color = buttonMonthColor;
-                    Color buttonMonthTextColor = leaderboardButtonMonthText.color;
-                    buttonMonthTextColor = Color.white;
-                    leaderboardButtonMonthText.color = buttonMonthTextColor;
+                    leaderboardButtonMonthImage.color = Color.green;
+                    leaderboardButtonMonthText.color = Color.white;
 
                     GameObject[] monthButtons = { leaderboardButtonAllTime, leaderboardButtonWeek, leaderboardButtonLocal };
                     foreach (var item in monthButtons)
                     {
                         var leaderboardButtonImage = item.GetComponent<Image>();
                         var leaderboardButtonText = item.GetComponentInChildren<Text>();
-                        Color buttonColor = leaderboardButtonImage.color;
-                        buttonColor = new Color32(81, 81, 81, 255);
-                        leaderboardButtonImage.color = buttonColor;
-                        Color buttonTextColor = leaderboardButtonText.color;
-                        buttonTextColor = Color.white;
-                        leaderboardButtonText.color = buttonTextColor;
+                        leaderboardButtonImage.color = new Color32(81, 81, 81, 255);
+                        leaderboardButtonText.color = Color.white;
 
                     }
                     break;
@@ -1258,24 +1240,16 @@ namespace ScoringSystem
                     // Update button colors
                     var leaderboardButtonWeekImage = leaderboardButtonWeek.GetComponent<Image>();
                     var leaderboardButtonWeekText = leaderboardButtonWeek.GetComponentInChildren<Text>();
-                    Color buttonWeekColor = leaderboardButtonWeekImage.color;
-                    buttonWeekColor = Color.green;
-                    leaderboardButtonWeekImage.color = buttonWeekColor;
-                    Color buttonWeekTextColor = leaderboardButtonWeekText.color;
-                    buttonWeekTextColor = Color.white;
-                    leaderboardButtonWeekText.color = buttonWeekTextColor;
+                    leaderboardButtonWeekImage.color = Color.green;
+                    leaderboardButtonWeekText.color = Color.white;
 
                     GameObject[] weekButtons = { leaderboardButtonAllTime, leaderboardButtonMonth, leaderboardButtonLocal };
                     foreach (var item in weekButtons)
                     {
                         var leaderboardButtonImage = item.GetComponent<Image>();
                         var leaderboardButtonText = item.GetComponentInChildren<Text>();
-                        Color buttonColor = leaderboardButtonImage.color;
-                        buttonColor = new Color32(81, 81, 81, 255);
-                        leaderboardButtonImage.color = buttonColor;
-                        Color buttonTextColor = leaderboardButtonText.color;
-                        buttonTextColor = Color.white;
-                        leaderboardButtonText.color = buttonTextColor;
+                        leaderboardButtonImage.color = new Color32(81, 81, 81, 255);
+                        leaderboardButtonText.color = Color.white;
 
                     }
                     break;
@@ -1283,24 +1257,16 @@ namespace ScoringSystem
                     // Update button colors
                     var leaderboardButtonLocalImage = leaderboardButtonLocal.GetComponent<Image>();
                     var leaderboardButtonLocalText = leaderboardButtonLocal.GetComponentInChildren<Text>();
-                    Color buttonLocalColor = leaderboardButtonLocalImage.color;
-                    buttonLocalColor = Color.green;
-                    leaderboardButtonLocalImage.color = buttonLocalColor;
-                    Color buttonLocalTextColor = leaderboardButtonLocalText.color;
-                    buttonLocalTextColor = Color.white;
-                    leaderboardButtonLocalText.color = buttonLocalTextColor;
+                    leaderboardButtonLocalImage.color = Color.green;
+                    leaderboardButtonLocalText.color = Color.white;
 
                     GameObject[] localButtons = { leaderboardButtonAllTime, leaderboardButtonMonth, leaderboardButtonWeek };
                     foreach (var item in localButtons)
                     {
                         var leaderboardButtonImage = item.GetComponent<Image>();
                         var leaderboardButtonText = item.GetComponentInChildren<Text>();
-                        Color buttonColor = leaderboardButtonImage.color;
-                        buttonColor = new Color32(81, 81, 81, 255);
-                        leaderboardButtonImage.color = buttonColor;
-                        Color buttonTextColor = leaderboardButtonText.color;
-                        buttonTextColor = Color.white;
-                        leaderboardButtonText.color = buttonTextColor;
+                        leaderboardButtonImage.color = new Color32(81, 81, 81, 255);
+                        leaderboardButtonText.color = Color.white;
 
                     }
                     break;
